@@ -23,7 +23,7 @@ namespace Prj_ChameleonCSharpDemo
         {
             // Set LogPath to Default path
             string myDocumentsPath = System.Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-            string initialLogPath = Path.Join(myDocumentsPath, "CUSTOM", "ChameleonCSharpDemo");
+            string initialLogPath = Path.Combine(myDocumentsPath, "CUSTOM", "ChameleonCSharpDemo");
 
             UpdateLogPath(initialLogPath);
         }
@@ -37,8 +37,8 @@ namespace Prj_ChameleonCSharpDemo
             if (newLogPath != LogPath)
             {
                 LogPath = newLogPath;
-                ApiLogPath = Path.Join(LogPath, "CuChameleonAPI");
-                DemoLogPath = Path.Join(LogPath, "Demo");
+                ApiLogPath = Path.Combine(LogPath, "CuChameleonAPI");
+                DemoLogPath = Path.Combine(LogPath, "Demo");
 
                 // Ensure directories exists (create them if it's not the case)
                 System.IO.Directory.CreateDirectory(ApiLogPath);
@@ -70,7 +70,7 @@ namespace Prj_ChameleonCSharpDemo
         /// </summary>
         public void updateImageLog(ScannerImages outImages)
         {
-            String outPath = Path.Join(DemoLogPath, System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss_fff"));
+            String outPath = Path.Combine(DemoLogPath, System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss_fff"));
             // Runs before the writes, so a deleted folder does not make FileStream fail.
             CheckDirs();
             // Save Images on Disk with time point as fileName        

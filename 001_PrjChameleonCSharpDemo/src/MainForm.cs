@@ -15,7 +15,7 @@ namespace Prj_ChameleonCSharpDemo
         public ImageLogger logger;
 
         // Log
-        private eCuLogVerbosity SelectedLogVerbosity = eCuLogVerbosity.Normal;
+        private eCuLogVerbosity SelectedLogVerbosity = eCuLogVerbosity.CU_LOG_DEFAULT;
         /// <summary>
         /// These mirror the designer's checked log boxes. They are read only when LogWorkingParams
         /// is built during ReinitLibrary.
@@ -105,7 +105,7 @@ namespace Prj_ChameleonCSharpDemo
         public JObject JsonCompare = null;
 
         // Decoder
-        private static readonly CcgDecodeData DecodeKind = new CcgDecodeData(eCcgDecodeType.Full);
+        private static readonly CcgDecodeData DecodeKind = new CcgDecodeData(eCcgDecodeType.eCcgDecodeType_Marker);
 
         public MainForm()
         {
@@ -144,7 +144,7 @@ namespace Prj_ChameleonCSharpDemo
             this.comboBox_Verbosity.DataSource = bsVerbosity;
             // Same search for Normal, keeping the combo in step with SelectedLogVerbosity.
             for (int i = 0; i < verbosityKeyList.Count(); i++)
-                if (TypeConverter.StringToLogVerbosity[verbosityKeyList[i]] == eCuLogVerbosity.Normal)
+                if (TypeConverter.StringToLogVerbosity[verbosityKeyList[i]] == eCuLogVerbosity.CU_LOG_DEFAULT)
                     this.comboBox_Verbosity.SelectedIndex = i;
 
             // The text box is the source of the log path; ReinitLibrary passes its text to the
@@ -207,7 +207,7 @@ namespace Prj_ChameleonCSharpDemo
                 return false;
             }
 
-            var res = Chameleon.GetAvailableDevices(eCommunicationPort.UsbVcp, 10, 5);
+            var res = Chameleon.GetAvailableDevices(eCommunicationPort.USB, 10, 5);
             if (res.Result != CuResult.Ok)
             {
                 ThrowIfNotOK(res.Result);
@@ -409,9 +409,9 @@ namespace Prj_ChameleonCSharpDemo
                 {
                     switch (Parent.SelectedFormStanding)
                     {
-                        case FormStanding.Continue: return eCHMoveMode.Continue;
-                        case FormStanding.Top: return eCHMoveMode.Top;
-                        case FormStanding.Hold: return eCHMoveMode.Hold;
+                        case FormStanding.Continue: return eCHMoveMode.EJECT;
+                        case FormStanding.Top: return eCHMoveMode.RETRACT;
+                        case FormStanding.Hold: return eCHMoveMode.NO_MOVE;
                     }
                     throw new ArgumentOutOfRangeException(nameof(MoveMode), $"Not expected {nameof(eCHMoveMode)} value: {MoveMode}");
                 }
@@ -429,14 +429,14 @@ namespace Prj_ChameleonCSharpDemo
             /// </summary>
             public override eCHScanMode OnPaperChange(eCHPaperStatus paperStatus)
             {
-                eCHScanMode nextMode = eCHScanMode.Idle;
-                if (paperStatus == eCHPaperStatus.PaperDetected)
+                eCHScanMode nextMode = eCHScanMode.NO_SCAN;
+                if (paperStatus == eCHPaperStatus.PRESENT)
                 {
                     this.Parent.Invoke(new Action(() =>
                     {
                         this.Parent.clearShowOutput();
                     }));
-                    nextMode = eCHScanMode.OnePage;
+                    nextMode = eCHScanMode.SCAN;
                     this.Parent.button_PaperPresent.Invoke(new Action(() =>
                     {
                         this.Parent.button_PaperPresent.BackColor = Color.OrangeRed;
@@ -1078,7 +1078,6 @@ namespace Prj_ChameleonCSharpDemo
 
             FolderBrowserDialog dialogFolder = new FolderBrowserDialog();
             dialogFolder.Description = "SELECT XML FOLDER";
-            dialogFolder.UseDescriptionForTitle = true;
             string cardPath = "";
             using (dialogFolder)
             {
@@ -1185,10 +1184,10 @@ namespace Prj_ChameleonCSharpDemo
             // apply. Controller is always requested, and Decoder only when neither license flag
             // blocks it.
             Chameleon.DeInitLibrary();
-            ChameleonFeatures cuFeatures = ChameleonFeatures.GetFeatures().AddFeatures(eChameleonFeatures.Controller);
+            ChameleonFeatures cuFeatures = ChameleonFeatures.GetFeatures().AddFeatures(eChameleonFeatures.eChameleonFeatures_EnableScanner);
             if (!bDisableDecoder && !bSoftwareDecoderNotAvailable)
             {
-                cuFeatures.AddFeatures(eChameleonFeatures.Decoder);
+                cuFeatures.AddFeatures(eChameleonFeatures.eChameleonFeatures_EnableDecoder);
             }
             logger.UpdateLogPath(textBox_LogPath.Text);
             logger.CheckDirs();
@@ -1216,7 +1215,6 @@ namespace Prj_ChameleonCSharpDemo
         {
             FolderBrowserDialog folderLog = new FolderBrowserDialog();
             folderLog.Description = "SELECT LOG FOLDER";
-            folderLog.UseDescriptionForTitle = true;
             folderLog.SelectedPath = this.logger.LogPath;
             using (folderLog)
             {
@@ -1432,15 +1430,15 @@ namespace Prj_ChameleonCSharpDemo
                 {
                     // Stealth always accompanies Log. Image logging and log backup are added only
                     // when logging is enabled.
-                    ret.AddFeatures(eCuWorkingParameter.Log);
-                    ret.AddFeatures(eCuWorkingParameter.Stealth);
+                    ret.AddFeatures(eCuWorkingParameter.eLog_Enable);
+                    ret.AddFeatures(eCuWorkingParameter.eLog_Output_FileSystem);
                     if (LogImageCheck)
                     {
-                        ret.AddFeatures(eCuWorkingParameter.LogImages);
+                        ret.AddFeatures(eCuWorkingParameter.eLog_Enable_Images);
                     }
                     if (LogFeatureBackup)
                     {
-                        ret.AddFeatures(eCuWorkingParameter.BackupLogs);
+                        ret.AddFeatures(eCuWorkingParameter.eLog_Features_Backup);
                     }
                 }
                 return ret;

@@ -135,14 +135,14 @@ namespace Prj_ChameleonCSharpDemo
         /// </summary>
         public static readonly Dictionary<string, eCuLogVerbosity> StringToLogVerbosity = new Dictionary<string, eCuLogVerbosity>
         {
-            { "0 - Disabled", eCuLogVerbosity.LVB_NO_LOGS },
-            { "1 - Fatal", eCuLogVerbosity.LVB_FATAL },
-            { "2 - Error (Default)", eCuLogVerbosity.LVB_ERROR },
-            { "3 - Warning", eCuLogVerbosity.LVB_WARNING },
-            { "4 - Info", eCuLogVerbosity.LVB_INFO },
-            { "5 - Function", eCuLogVerbosity.LVB_FUNCTION },
-            { "6 - Debug", eCuLogVerbosity.LVB_DEBUG },
-            { "7 - Deep debug", eCuLogVerbosity.LVB_DEEP_DEBUG }
+            { "0 - Disabled", eCuLogVerbosity.CU_LOG_DISABLED },
+            { "1 - Fatal", eCuLogVerbosity.CU_LOG_FATAL },
+            { "2 - Error (Default)", eCuLogVerbosity.CU_LOG_ERROR },
+            { "3 - Warning", eCuLogVerbosity.CU_LOG_WARNING },
+            { "4 - Info", eCuLogVerbosity.CU_LOG_INFO },
+            { "5 - Function", eCuLogVerbosity.CU_LOG_FUNCTION },
+            { "6 - Debug", eCuLogVerbosity.CU_LOG_DEBUG },
+            { "7 - Deep debug", eCuLogVerbosity.CU_LOG_DEEP_DEBUG }
         };
     }
 }

@@ -11,6 +11,18 @@ namespace ChameleonCSharpWrapper
     /// </summary>
     public delegate int StatusCallback(uint deviceId, IntPtr device_status);
 
+    /// <summary>
+    /// Loop paper callback: paper_status points to the paper status (UInt32); the answer, an
+    /// eCHScanMode, is written through scan_mode.
+    /// </summary>
+    public delegate int PaperCallback(uint deviceId, IntPtr paper_status, IntPtr scan_mode);
+
+    /// <summary>
+    /// Loop scan callback: the hardware status is only valid during the call; the answer, an
+    /// eCHMoveMode, is written through move_after_scan.
+    /// </summary>
+    public delegate int ScanCallback(uint deviceId, IntPtr hardware_status, uint result_code, IntPtr move_after_scan);
+
     public enum eDeviceModel : ulong
     {
         NONE,
@@ -286,5 +298,316 @@ namespace ChameleonCSharpWrapper
         public UInt32 cover_open_flag;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 1024)]
         public byte[] unused;
+    }
+
+    /// <summary>
+    /// Result code of every native call. Aliases (CH_SUCCESS, Ok, ErrorInvalidDecLicense) repeat
+    /// the value of the member they name.
+    /// </summary>
+    public enum CuResult : ulong
+    {
+        Success = 0,
+        CH_SUCCESS = Success,
+        Ok = Success,
+        NotInitialized = 1,
+        AlreadyInitialized = 2,
+        DecoderNotSupported = 3,
+        PrinterNotSupported = 4,
+        DecoderLicenseInvalid = 5,
+        ErrorInvalidDecLicense = DecoderLicenseInvalid,
+        FirmwareLicenseInvalid = 6,
+        ErrorNullLicense = 7,
+        ErrorNullDecLicense = 8,
+        LogPath = 9,
+        LogError = 10,
+        FileRead = 11,
+        FileWrite = 12,
+        FileFormat = 13,
+        ParameterFromRegistry = 14,
+        ParameterFromEnv = 15,
+        ParameterFromFile = 16,
+        ParameterInvalid = 17,
+        ParameterBufferSize = 18,
+        NullPointer = 19,
+        DeviceNotConnected = 20,
+        DeviceNotSupported = 21,
+        DeviceInvalidID = 22,
+        StatusPaperJam = 23,
+        StatusPaperHeldBack = 24,
+        StatusCoverOpen = 25,
+        StatusDoubleSheet = 26,
+        StatusSkewDetected = 27,
+        MICRNotFound = 28,
+        MICRDetectInProgress = 29,
+        VoidError = 30,
+        ScannerError = 31,
+        ScannerBusy = 32,
+        ScanNoDocumentScanned = 33,
+        PaperNotPresent = 34,
+        ScannerInconsistentData = 35,
+        ScanWhilePrinting = 36,
+        DeviceUpgradeError = 37,
+        CheckFwBadVersionProtocol = 38,
+        CommSyncronization = 39,
+        CommError = 40,
+        CommRequestNotValid = 41,
+        DataNotAvailable = 42,
+        ImageFormat = 43,
+        ImageLoad = 44,
+        DecodeNotSupported = 45,
+        DecodeDataFormat = 46,
+        DecodeNotFound = 47,
+        DecodeSyncronization = 48,
+        DeviceLoopActive = 49,
+        DeviceLoopNotActive = 50,
+        DeviceLoopScanNotActive = 51,
+        Unknown = 0xffff,
+    }
+
+    /// <summary>
+    /// Sides to scan: the front needs CisUp, the back CisDown.
+    /// </summary>
+    public enum ScanSide : ulong
+    {
+        SIDE_ONLY_FRONT = 1,
+        SIDE_ONLY_BACK = 2,
+        SIDE_BACK_FRONT = 3,
+        Side_A = SIDE_ONLY_FRONT,
+        Side_B = SIDE_ONLY_BACK,
+        Side_AB = SIDE_BACK_FRONT,
+    }
+
+    /// <summary>
+    /// Scan resolution, valued in DPI.
+    /// </summary>
+    public enum ImageResolution : ulong
+    {
+        IR_100 = 100,
+        IR_150 = 150,
+        IR_200 = 200,
+        IR_250 = 250,
+        IR_300 = 300,
+        IR_600 = 600,
+        Dpi_300 = IR_300,
+    }
+
+    public enum ImageFileFormat : ulong
+    {
+        IFF_RAW = 0,
+        IFF_TIFF = 1,
+        IFF_TIFF_COMP_RLE = 2,
+        IFF_TIFF_COMP_LZW = 3,
+        IFF_TIFF_COMP_CCITT4 = 4,
+        IFF_TIFF_COMP_CCITT3 = 5,
+        IFF_BMP = 6,
+        IFF_PNG = 7,
+        IFF_JPEG = 8,
+        IFF_JPEG_NATIVE = 9,
+        PNG = IFF_PNG,
+    }
+
+    /// <summary>
+    /// Colour depth sent to the scanner: an ImageChannel in the high byte OR the bits per pixel in
+    /// the low byte. PngRGBA is 24-bit colour.
+    /// </summary>
+    public enum ImageColorDepthType : ulong
+    {
+        PngRGBA = 0x0118,
+    }
+
+    /// <summary>
+    /// Where the sheet goes after a scan: on and out, back to the top (where it waits and can be
+    /// branded), or held inside.
+    /// </summary>
+    public enum FormStanding : ulong
+    {
+        FS_MOVE_FRONT = 0,
+        FS_MOVE_BACK = 1,
+        FS_HOLD_TIGHT = 2,
+        Continue = FS_MOVE_FRONT,
+        Top = FS_MOVE_BACK,
+        Hold = FS_HOLD_TIGHT,
+    }
+
+    /// <summary>
+    /// Move of a present sheet: left sends it on and out, right brings it back to the top.
+    /// </summary>
+    public enum FormMovement : ulong
+    {
+        FM_MOVE_LEFT = 0,
+        FM_MOVE_RIGHT = 1,
+        Hold = 2,
+        Continue = FM_MOVE_LEFT,
+    }
+
+    /// <summary>
+    /// Bits per pixel of a RAW image.
+    /// </summary>
+    public enum RAWBitDepth : ulong
+    {
+        BLACK_AND_WHITE = 1,
+        GREYSCALE_8BIT = 8,
+        RGB_24BIT = 24,
+        BlackWhite = BLACK_AND_WHITE,
+        Gray = GREYSCALE_8BIT,
+        Color = RGB_24BIT,
+    }
+
+    /// <summary>
+    /// Scanned channel; the values sit above the low byte so they can be ORed with the bits per
+    /// pixel into an ImageColorDepthType.
+    /// </summary>
+    public enum ImageChannel : ulong
+    {
+        NIP_C_GREY = 0x0000,
+        NIP_C_R = 0x0200,
+        NIP_C_G = 0x0300,
+        NIP_C_B = 0x0400,
+        NIP_C_UV = 0x0500,
+        NIP_C_COLOR_AND_UV = 0x0600,
+        Gray = NIP_C_GREY,
+    }
+
+    /// <summary>
+    /// Undefined leaves the device's setting as it is.
+    /// </summary>
+    public enum DoubleSheetDetectOpt : ulong
+    {
+        DS_OFF = 0,
+        DS_1_VERY_HIGH = 1,
+        DS_2_HIGH = 2,
+        DS_3_LOW = 3,
+        DS_4_VERY_LOW = 4,
+        Undefined = 0xff,
+    }
+
+    /// <summary>
+    /// BackUnchanged leaves the device's setting as it is.
+    /// </summary>
+    public enum PaperHeldBackDetectionOpt : ulong
+    {
+        PHB_OFF = 0,
+        PHB_ON = 1,
+        BackUnchanged = 0xff,
+    }
+
+    [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Ansi)]
+    public struct ScannerDeviceStruct
+    {
+        public UInt32 dwDeviceID;
+        public UInt32 dwVid;
+        public UInt32 dwPid;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)]
+        public string szSerialNumber;
+        public UInt32 scannerType;
+        public UInt32 deviceModel;
+        public UInt32 commPort;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)]
+        public string szIPAddress;
+        public UInt32 dwIPPort;
+        public Int32 dFileDescriptor;
+        public byte bUsbEnpointRx;
+        public byte bUsbEnpointTx;
+        public byte bUsbEnpointRx_RT;
+        public byte bUsbEnpointTx_RT;
+    }
+
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct ScannerCapabilitiesStruct
+    {
+        public UInt32 PaperMaxSize;
+        public byte bDoubleSheetSensor;
+        public byte bPaperHeldBackCap;
+        public byte bCoverOpenSensor;
+        public byte bCisUp;
+        public byte bCisDown;
+        public byte bDoubleMotor;
+        public byte bMICRDataCMC7Reader;
+        public byte bLedBarPresent;
+        public byte bRGBLedBar;
+        public byte bHardwareDeskewingSupported;
+        public byte bSkewDetectSupported;
+        public UInt32 ScannerModel;
+        public ushort voidPrinterWidthDots;
+    }
+
+    /// <summary>
+    /// The caller allocates bytImageBuffer with dwImageBufferSize bytes; the native side fills it
+    /// and the image fields.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct ImageFromScannerStruct
+    {
+        public IntPtr bytImageBuffer;
+        public UInt32 dwImageBufferSize;
+        public UInt32 dwImageWidth;
+        public UInt32 dwImageHeight;
+        public ushort imageDepth;
+        public byte imageFormat;
+        public byte nScanSide;
+        public UInt32 imageResolution;
+    }
+
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct CropParametersStruct
+    {
+        public byte bCropThreshold;
+        public byte cropPrecision;
+    }
+
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct ScannerStatusExtendedStruct
+    {
+        public byte bScanInProgress;
+        public byte bEjectInProgress;
+        public byte bRetractInProgress;
+        public byte bCalibrationInProgress;
+        public byte bErrorShortTicket;
+        public byte bErrorLongTicket;
+        public byte bErrorPitTickle;
+    }
+
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct LedBarSettingStruct
+    {
+        public UInt32 dwLedChannel;
+        public UInt32 ledLight;
+        public Int32 bResetPreviousState;
+        public byte RGB_Led_RedValue;
+        public byte RGB_Led_GreenValue;
+        public byte RGB_Led_BlueValue;
+    }
+
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct ScanParametersStruct
+    {
+        public byte wantedScanSide;
+        public UInt32 dwResolution;
+        public ushort imageColorDepth;
+        public byte imageOutFormat;
+        public UInt32 dwJpgQuality;
+        public Int32 bCropDeskewing;
+        public Int32 bHardwareDeskewing;
+        public byte formStandingAfterScan;
+        public UInt32 doubleSheetDetection;
+        public UInt32 paperHeldBackDetection;
+        public Int32 nBrightness;
+        public Int32 bKeepLastImageInMemory;
+        public byte nRetryMovementBeforeStartScan;
+        public byte bPaperSkewDetection;
+        public byte bDisableCalibrationCorrection;
+    }
+}
+
+namespace ChameleonCSharpWrapper.NativeLibraryWrapper
+{
+    /// <summary>
+    /// A status flag that a device may not have.
+    /// </summary>
+    public enum OptionalStatus : ulong
+    {
+        NO,
+        YES,
+        NOTAVAILABLE = 0xff
     }
 }

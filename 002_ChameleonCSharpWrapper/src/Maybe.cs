@@ -21,7 +21,7 @@ namespace ChameleonCSharpWrapper
         /// </summary>
         /// <param name="result">A Cu_Result value that give us information about status of function</param>
         /// <param name="value">Value to wrapped</param>
-        public Maybe (CuResult result, T value)
+        public Maybe (CuResult result, T value = default)
         {
             Result = result;
             Value = value;

@@ -38,7 +38,7 @@ namespace ChameleonCSharpWrapper
         /// Output types override this; a type that is only sent to native code throws here if
         /// filled from native data.
         /// </summary>
-        internal virtual void FillWithStructEquivalent(StructEquivalent structEquivalent)
+        internal virtual void FillWithStructEquivalent(in StructEquivalent structEquivalent)
         {
             throw new NotImplementedException();
         }
@@ -424,7 +424,7 @@ namespace ChameleonCSharpWrapper
                 else { return 0; }
             }
         }
-        internal override void FillWithStructEquivalent(sCcgDecodeResult structEquivalent)
+        internal override void FillWithStructEquivalent(in sCcgDecodeResult structEquivalent)
         {
             CcgDecodeType = (eCcgDecodeType)structEquivalent.decodeType;
             ReturnCode = (CuResult)structEquivalent.result;
@@ -484,7 +484,7 @@ namespace ChameleonCSharpWrapper
         {
             get; private set;
         }
-        internal override void FillWithStructEquivalent(sDecoderFieldPosition structEquivalent)
+        internal override void FillWithStructEquivalent(in sDecoderFieldPosition structEquivalent)
         {
             ScanLeft = structEquivalent.scanLeft;
             ScanTop = structEquivalent.scanTop;
@@ -514,7 +514,7 @@ namespace ChameleonCSharpWrapper
         {
             get; private set;
         }
-        internal override void FillWithStructEquivalent(sCHDeviceHwStatus structEquivalent)
+        internal override void FillWithStructEquivalent(in sCHDeviceHwStatus structEquivalent)
         {
             HardwareErrorFlag = structEquivalent.hardware_error_flag;
             PaperJammedFlag = structEquivalent.paper_jammed_flag;
@@ -682,7 +682,7 @@ namespace ChameleonCSharpWrapper
             return sb.ToString();
         }
 
-        internal override void FillWithStructEquivalent(ScannerStatusStruct structEquivalent)
+        internal override void FillWithStructEquivalent(in ScannerStatusStruct structEquivalent)
         {
             SensorInputRightRight = (SensorStatus)structEquivalent.SensorInputRightRight;
             SensorInputCenterRight = (SensorStatus)structEquivalent.SensorInputCenterRight;

@@ -157,7 +157,7 @@ namespace ChameleonCSharpWrapper
                 get { return Marshal.SizeOf<T>(); }
             }
 
-            public TPointer(T value)
+            public TPointer(in T value)
             {
                 DataPtr = Marshal.AllocHGlobal(Marshal.SizeOf<T>());
                 // The final argument is true, so whatever this freshly allocated memory holds is
