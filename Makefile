@@ -1,0 +1,32 @@
+# Builds the stand-ins (stubs/), the wrapper, the demo and the tests; runs the tests or the demo.
+STUBS := build/stubs
+LIBS := $(STUBS)/libCuChameleon.so $(STUBS)/libgdi32.so
+DEMO := 001_PrjChameleonCSharpDemo/bin/Debug/net48/PrjChameleonCSharpDemo.exe
+export LD_LIBRARY_PATH := $(CURDIR)/$(STUBS):$(LD_LIBRARY_PATH)
+
+.PHONY: all stubs build test run clean
+
+all: build
+
+stubs: $(LIBS)
+
+$(STUBS)/libCuChameleon.so: stubs/CuChameleon/CuChameleon.c
+	mkdir -p $(STUBS)
+	gcc -shared -fPIC -O2 -Wall -o $@ $< -lpng -ljpeg -ltiff -lpthread
+
+$(STUBS)/libgdi32.so: stubs/gdi32/gdi32.c
+	mkdir -p $(STUBS)
+	gcc -shared -fPIC -O2 -Wall -o $@ $< -lgdiplus
+
+build: stubs
+	dotnet build tests/ChameleonTests.csproj
+
+test: build
+	xvfb-run -a dotnet test tests/ChameleonTests.csproj --no-build
+
+run: stubs
+	dotnet build 001_PrjChameleonCSharpDemo/PrjChameleonCSharpDemo.csproj
+	mono $(DEMO)
+
+clean:
+	rm -rf build */bin */obj
