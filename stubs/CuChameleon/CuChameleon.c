@@ -1192,6 +1192,7 @@ static uint32_t reset(uint32_t deviceId, const char *function)
     if (result == CU_SUCCESS) {
         device_defaults(d);
         d->paper = PAPER_NONE;
+        d->cmc7[0] = 0;
     }
     done(function, deviceId, result);
     pthread_mutex_unlock(&lock);
