@@ -21,8 +21,10 @@ $(STUBS)/libgdi32.so: stubs/gdi32/gdi32.c
 build: stubs
 	dotnet build tests/ChameleonTests.csproj
 
+# HOME points at a fresh folder, where the demo's ImageLogger writes
 test: build
-	xvfb-run -a dotnet test tests/ChameleonTests.csproj --no-build
+	rm -rf build/home && mkdir -p build/home
+	HOME=$(CURDIR)/build/home DOTNET_CLI_HOME=$(HOME) xvfb-run -a dotnet test tests/ChameleonTests.csproj --no-build
 
 run: stubs
 	dotnet build 001_PrjChameleonCSharpDemo/PrjChameleonCSharpDemo.csproj
