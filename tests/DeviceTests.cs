@@ -158,6 +158,8 @@ namespace ChameleonTests
             var parameters = LoopHandler.GetLoopParameters().Data;
             Assert.Equal(new uint[] { 5, 20, 10 }, new[] { parameters.PollingStatusTimeMs, parameters.PaperMinTimeFreeMs, parameters.PaperMinTimeCoverMs });
 
+            // a sheet left at the top is taken out when the loop starts
+            Scanner.Scan(device, Scanner.Parameters(standing: FormStanding.FS_MOVE_BACK));
             var loop = new RecordingLoop(device.DeviceID);
             uint counter = device.GetScanCounter().Data;
             Assert.Equal(CuResult.DeviceLoopNotActive, loop.StopLoop());

@@ -1394,6 +1394,8 @@ EXPORT uint32_t ScannerLoop_Start(uint32_t deviceId, const ScanParametersStruct 
     uint32_t check = check_parameters(d, p);
     if (check != CU_SUCCESS)
         RETURN(check);
+    /* as for a single scan, a sheet still in the device is taken out first */
+    d->paper = PAPER_NONE;
     Loop *loop = calloc(1, sizeof *loop);
     *loop = (Loop){ d, *p, paperCb, scanCb, statusCb, 0 };
     pthread_t thread;
