@@ -54,6 +54,11 @@ namespace ChameleonTests
                 Assert.Equal(Color.FromArgb(200, 100, 50).ToArgb(), bitmap.GetPixel(0, 0).ToArgb());
                 Assert.Equal(Color.FromArgb(1, 2, 3).ToArgb(), bitmap.GetPixel(3, 0).ToArgb());
             }
+            // 5 pixels make 15 bytes a row, which the bitmap pads to a stride of 16
+            var odd = new byte[5 * 2 * 3];
+            odd[15] = 7; odd[16] = 8; odd[17] = 9;
+            using (var bitmap = ImageConverter.ToBitmapFromRAW(odd, RAWBitDepth.RGB_24BIT, 5, 2))
+                Assert.Equal(Color.FromArgb(7, 8, 9).ToArgb(), bitmap.GetPixel(0, 1).ToArgb());
             Assert.Throws<ArgumentException>(() => ImageConverter.ToBitmapFromRAW(new byte[1], RAWBitDepth.BLACK_AND_WHITE, 8, 1));
         }
 

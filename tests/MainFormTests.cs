@@ -199,6 +199,33 @@ namespace ChameleonTests
         }
 
         [Fact]
+        public void CompareJsonLoadsAnObjectAndRefusesOtherFiles()
+        {
+            var folder = Scanner.TempFolder();
+            var files = new[] { "{\"a\": {\"Pos\": 1, \"b\": 2}}", "{\"a\": ", "[1, 2]" }
+                .Select((text, i) => { var path = Path.Combine(folder, i + ".json"); File.WriteAllText(path, text); return path; }).ToArray();
+            using (var demo = new DemoSession())
+            {
+                demo.AnswerDialog = dialog => DemoSession.ChooseFile(dialog, files[0]);
+                demo.Click("button_Json");
+                Assert.Equal("REMOVE JSON", demo.Get<Button>("button_Json").Text);
+                Assert.Equal("{\"a\":{\"b\":2}}", demo.Form.JsonCompare.ToString(Newtonsoft.Json.Formatting.None));
+                demo.Click("button_Json");
+                Assert.Equal("COMPARE JSON", demo.Get<Button>("button_Json").Text);
+
+                foreach (var refused in files.Skip(1))
+                {
+                    demo.AnswerDialog = dialog => DemoSession.ChooseFile(dialog, refused);
+                    demo.Click("button_Json");
+                    Assert.Null(demo.Form.JsonCompare);
+                    Assert.Equal("COMPARE JSON", demo.Get<Button>("button_Json").Text);
+                    demo.AnswerDialog = null;
+                    demo.WaitFor(() => demo.Messages.Last() == "Error loading json file " + refused);
+                }
+            }
+        }
+
+        [Fact]
         public void BrandingPrintsAfterTheScan()
         {
             var prn = Path.Combine(Scanner.TempFolder(), "void.prn");

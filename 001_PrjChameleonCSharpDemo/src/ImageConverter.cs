@@ -47,8 +47,8 @@ namespace Prj_ChameleonCSharpDemo
         }
 
         /// <summary>
-        /// The buffer must hold exactly width*height pixels with no row padding, because it is
-        /// copied as one block into the bitmap.
+        /// The buffer must hold exactly width*height pixels with no row padding; it is copied row
+        /// by row into the bitmap, whose rows are padded to its stride.
         /// </summary>
         public static Bitmap ToBitmapFromRAW(byte[] rawByte, RAWBitDepth rawBitDepth, int width, int height)
         {
@@ -69,9 +69,9 @@ namespace Prj_ChameleonCSharpDemo
             var pixelFormat = PixelFormat.Format24bppRgb;
             var bmp = new Bitmap(width, height, pixelFormat);
             var bmpData = bmp.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, bmp.PixelFormat);
-            // Assumes the bitmap stride equals width*3, which holds only when width*3 is a
-            // multiple of 4; otherwise rows shift.
-            Marshal.Copy(rawByte, 0, bmpData.Scan0, rawByte.Length);
+            // Each row is copied to its own stride, which is width*3 rounded up to a multiple of 4.
+            for (int row = 0; row < height; row++)
+                Marshal.Copy(rawByte, row * width * 3, bmpData.Scan0 + row * bmpData.Stride, width * 3);
             bmp.UnlockBits(bmpData);
             return bmp;
         }
@@ -82,12 +82,10 @@ namespace Prj_ChameleonCSharpDemo
         public static Bitmap ToBitmapFromFormatBytes(byte[] rawByte)
         {
             Bitmap bmp;
-            using (var ms = new MemoryStream(rawByte))
-            {
-                // GDI+ may need its stream for the bitmap's lifetime, so disposing it here can
-                // break later use of some formats.
-                bmp = new Bitmap(ms);
-            }
+            // GDI+ may need its stream for the bitmap's lifetime, so the stream is left open; a
+            // MemoryStream holds no native resource.
+            var ms = new MemoryStream(rawByte);
+            bmp = new Bitmap(ms);
             return bmp;
         }
 

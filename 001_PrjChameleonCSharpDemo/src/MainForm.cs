@@ -1580,11 +1580,18 @@ namespace Prj_ChameleonCSharpDemo
                         using (System.IO.StreamReader file = System.IO.File.OpenText(dialogJsonFile.FileName))
                         {
                             using (Newtonsoft.Json.JsonTextReader fileReader = new Newtonsoft.Json.JsonTextReader(file))
+                            try
                             {
                                 JsonCompare = (JObject)JToken.ReadFrom(fileReader);
                                 // The reference is stripped with RemoveKeysJSON, exactly like each
                                 // decoder result, before they are compared.
                                 JSONUtils.RemoveKeysJSON(ref JsonCompare);
+                            }
+                            // Text that is not JSON, or JSON whose top level is not an object,
+                            // leaves JsonCompare null, so the error below is shown.
+                            catch (Exception ex) when (ex is Newtonsoft.Json.JsonReaderException || ex is InvalidCastException)
+                            {
+                                JsonCompare = null;
                             }
                         }
                         if (JsonCompare == null)

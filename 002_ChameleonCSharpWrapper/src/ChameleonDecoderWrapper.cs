@@ -39,13 +39,17 @@ namespace ChameleonCSharpWrapper
         protected CuResult NativeSetterStruct<StructEquivalent>(Func<UInt32, IntPtr, UInt32> function, BaseChameleonInputOutput<StructEquivalent> inputStruct)
         {
             TypeUtils.TPointer<StructEquivalent> configToSet = inputStruct.Pointer;
-            return (CuResult)function(DeviceID, configToSet.DataPtr);
+            var resultCode = (CuResult)function(DeviceID, configToSet.DataPtr);
+            GC.KeepAlive(configToSet);
+            return resultCode;
         }
 
         protected CuResult NativeSetString(Func<UInt32, IntPtr, UInt32> function, string value)
         {
             TypeUtils.StringPointer configToSet = new TypeUtils.StringPointer(value);
-            return (CuResult)function(DeviceID, configToSet.DataPtr);
+            var resultCode = (CuResult)function(DeviceID, configToSet.DataPtr);
+            GC.KeepAlive(configToSet);
+            return resultCode;
         }
 
         /// <summary>
@@ -97,7 +101,9 @@ namespace ChameleonCSharpWrapper
         {
             TypeUtils.StringPointer pAssetsPath = new TypeUtils.StringPointer(assetPath);
 
-            return (CuResult)ChameleonNative.Decoder_SetAssetsPath(pAssetsPath.DataPtr);
+            var resultCode = (CuResult)ChameleonNative.Decoder_SetAssetsPath(pAssetsPath.DataPtr);
+            GC.KeepAlive(pAssetsPath);
+            return resultCode;
         }
 
         /// <summary>
@@ -111,6 +117,7 @@ namespace ChameleonCSharpWrapper
             TypeUtils.StringPointer pParamName = new TypeUtils.StringPointer(paramName);
 
             CuResult resultCode = (CuResult)ChameleonNative.Decoder_GeneralParam_get(pParamName.DataPtr, pInput.DataPtr);
+            GC.KeepAlive(pParamName);
 
             if (resultCode != CuResult.Success)
             {
@@ -123,14 +130,18 @@ namespace ChameleonCSharpWrapper
         public static CuResult GeneralParam_set(string paramName, int value)
         {
             TypeUtils.StringPointer pParamName = new TypeUtils.StringPointer(paramName);
-            return (CuResult)ChameleonNative.Decoder_GeneralParam_set(pParamName.DataPtr, value);
+            var resultCode = (CuResult)ChameleonNative.Decoder_GeneralParam_set(pParamName.DataPtr, value);
+            GC.KeepAlive(pParamName);
+            return resultCode;
         }
 
         public static CuResult GeneralParam_load(string filePath)
         {
             TypeUtils.StringPointer pBuffer = new TypeUtils.StringPointer(filePath);
 
-            return (CuResult)(CuResult)ChameleonNative.Decoder_GeneralParam_load(pBuffer.DataPtr);
+            var resultCode = (CuResult)(CuResult)ChameleonNative.Decoder_GeneralParam_load(pBuffer.DataPtr);
+            GC.KeepAlive(pBuffer);
+            return resultCode;
         }
 
         /// <summary>
@@ -143,6 +154,8 @@ namespace ChameleonCSharpWrapper
             var returnField = BaseChameleonInputOutput<sDecoderFieldPosition>.EmptyStructEquivalentPtr();
 
             var resultCode = (CuResult)ChameleonNative.Decoder_ExtractFieldPosition(input.DataPtr, fieldIDData.DataPtr, returnField.DataPtr);
+            GC.KeepAlive(input);
+            GC.KeepAlive(fieldIDData);
 
             if (resultCode != CuResult.Success)
             {
@@ -191,6 +204,7 @@ namespace ChameleonCSharpWrapper
             TypeUtils.StringPointer configFilePath = new TypeUtils.StringPointer(paramName);
 
             CuResult resultCode = (CuResult)ChameleonNative.Decoder_DeviceParam_get(DeviceID, configFilePath.DataPtr, pInput.DataPtr);
+            GC.KeepAlive(configFilePath);
 
             if (resultCode != CuResult.Success)
             {
@@ -203,7 +217,9 @@ namespace ChameleonCSharpWrapper
         public CuResult DeviceParam_set(string paramName, int value)
         {
             TypeUtils.StringPointer configFilePath = new TypeUtils.StringPointer(paramName);
-            return (CuResult)ChameleonNative.Decoder_DeviceParam_set(DeviceID, configFilePath.DataPtr, value);
+            var resultCode = (CuResult)ChameleonNative.Decoder_DeviceParam_set(DeviceID, configFilePath.DataPtr, value);
+            GC.KeepAlive(configFilePath);
+            return resultCode;
         }
 
         public CuResult DeviceParam_load(string filePath)
@@ -221,6 +237,7 @@ namespace ChameleonCSharpWrapper
             uint size = 0;
             TypeUtils.TPointer<UInt32> outputDataSizePointer = new TypeUtils.TPointer<UInt32>(size);
             var resultCode = (CuResult)ChameleonNative.Decoder_GetLastDecode(DeviceID, inputData.DataPtr, outputDataSizePointer.DataPtr);
+            GC.KeepAlive(inputData);
 
             if (resultCode != CuResult.Success)
             {
@@ -240,6 +257,8 @@ namespace ChameleonCSharpWrapper
 
             CcgDecodeResult result = new CcgDecodeResult();
             result.FillWithStructEquivalent(outputData.AsManaged());
+            // outputData frees the result buffer when finalized, so it stays alive until it is read.
+            GC.KeepAlive(outputData);
             return new Maybe<CcgDecodeResult>(resultCode, result);
         }
     }

@@ -131,6 +131,7 @@ namespace ChameleonCSharpWrapper
             TypeUtils.TPointer<UInt32> rearDataLen = new TypeUtils.TPointer<UInt32>(size);
 
             var resultCode = (CuResult)ChameleonNative.Scanner_StartScan(DeviceID, inputParameters.DataPtr, frontDataLen.DataPtr, rearDataLen.DataPtr);
+            GC.KeepAlive(inputParameters);
 
             if (resultCode != CuResult.Success)
             {
@@ -179,6 +180,10 @@ namespace ChameleonCSharpWrapper
             var returnedRear = rearImg.AsManaged();
             frontImage.FillWithStructEquivalent(returnedFront);
             rearImage.FillWithStructEquivalent(returnedRear);
+            // The pointers free the image buffers when finalized, so they stay alive until the
+            // images are copied.
+            GC.KeepAlive(frontImg);
+            GC.KeepAlive(rearImg);
 
             ScannerImages images = new ScannerImages(frontImage, rearImage);
 
@@ -189,7 +194,9 @@ namespace ChameleonCSharpWrapper
         {
             TypeUtils.TPointer<ScanParametersStruct> inputParameters = currentParameters.Pointer;
 
-            return (CuResult)ChameleonNative.Scanner_CheckParameters(DeviceID, inputParameters.DataPtr);
+            var resultCode = (CuResult)ChameleonNative.Scanner_CheckParameters(DeviceID, inputParameters.DataPtr);
+            GC.KeepAlive(inputParameters);
+            return resultCode;
         }
 
         public Maybe<UInt32> GetScanCounter()
@@ -294,13 +301,15 @@ namespace ChameleonCSharpWrapper
         {
             TypeUtils.BytesArrayPointer voidDatBuffer = voidData.VoidDataPtr;
 
-            return (CuResult)ChameleonNative.Scanner_VoidTicket(DeviceID,
+            var resultCode = (CuResult)ChameleonNative.Scanner_VoidTicket(DeviceID,
                 voidDatBuffer.DataPtr,
                 voidData.BufferSize,
                 yMovementDot,
                 (byte)movementAfterVoid,
                 printDensity,
                 0);
+            GC.KeepAlive(voidDatBuffer);
+            return resultCode;
         }
 
         public CuResult SetRejectMargins(byte rejectMarginL, byte rejectMarginR)

@@ -78,8 +78,11 @@ namespace ChameleonCSharpWrapper
         public static CuResult SetLoopParameters(CHLoopParams loopParameters)
         {
             // Pointer builds a fresh native copy of the parameters on every access; that copy is
-            // freed only when the TPointer is finalized.
-            return (CuResult)ChameleonNative.ScannerLoop_Param_set(loopParameters.Pointer.DataPtr);
+            // freed only when the TPointer is finalized, so it is kept alive through the call.
+            var buffer = loopParameters.Pointer;
+            var resultCode = (CuResult)ChameleonNative.ScannerLoop_Param_set(buffer.DataPtr);
+            GC.KeepAlive(buffer);
+            return resultCode;
         }
 
         /// <summary>
@@ -130,12 +133,14 @@ namespace ChameleonCSharpWrapper
         /// <returns>A CuResult</returns>
         public CuResult StartLoop(ScanParameters parameters)
         {
-            // The TPointer is held in a local so its native memory is not finalized while
-            // ScannerLoop_Start is still reading it.
+            // The TPointer is kept alive through the call so its native memory is not finalized
+            // while ScannerLoop_Start is still reading it.
             var buffer = parameters.Pointer;
             // The callbacks are passed in the order paper, scan, status, which differs from the
             // order of the properties.
-            return (CuResult)ChameleonNative.ScannerLoop_Start(DeviceID, buffer.DataPtr, LooopPaperCallback, LoopScanCallback, LoopStatusCallback);
+            var resultCode = (CuResult)ChameleonNative.ScannerLoop_Start(DeviceID, buffer.DataPtr, LooopPaperCallback, LoopScanCallback, LoopStatusCallback);
+            GC.KeepAlive(buffer);
+            return resultCode;
         }
 
         /// <summary>
@@ -171,7 +176,9 @@ namespace ChameleonCSharpWrapper
             var buffer = voidData.VoidDataPtr;
             // The trailing 0 is always passed here; printDensity 0 means the density configured in
             // the XML file is used.
-            return (CuResult)ChameleonNative.ScannerLoop_VoidAfterScan(DeviceID, buffer.DataPtr, voidData.BufferSize, yMovementDot, (byte)movementAfterVoid, printDensity, 0);
+            var resultCode = (CuResult)ChameleonNative.ScannerLoop_VoidAfterScan(DeviceID, buffer.DataPtr, voidData.BufferSize, yMovementDot, (byte)movementAfterVoid, printDensity, 0);
+            GC.KeepAlive(buffer);
+            return resultCode;
         }
 
         /// <summary>

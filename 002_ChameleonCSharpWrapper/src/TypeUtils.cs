@@ -29,6 +29,8 @@ namespace ChameleonCSharpWrapper
             // Exactly TSize bytes are written to target, so the target must be at least the
             // marshalled size of T.
             ChameleonNative.CopyMemory(target, tmp.DataPtr, (UInt32)TPointer<T>.TSize);
+            // tmp frees its memory when finalized, so it must stay reachable until the copy ends.
+            GC.KeepAlive(tmp);
         }
         /// <summary>
         /// Class use to convert string in managed <see cref="TPointer{T}"/> without overhead
@@ -60,7 +62,10 @@ namespace ChameleonCSharpWrapper
 
             public String AsManagedString()
             {
-                return PointerToString(DataPtr, Length);
+                var managed = PointerToString(DataPtr, Length);
+                // The finalizer frees DataPtr, so this object stays alive until the copy ends.
+                GC.KeepAlive(this);
+                return managed;
             }
 
             /// <summary>
@@ -100,7 +105,10 @@ namespace ChameleonCSharpWrapper
 
             public ImageFromScannerStruct AsManaged()
             {
-                return (ImageFromScannerStruct)Marshal.PtrToStructure(DataPtr, typeof(ImageFromScannerStruct));
+                var managed = (ImageFromScannerStruct)Marshal.PtrToStructure(DataPtr, typeof(ImageFromScannerStruct));
+                // The finalizer frees DataPtr, so this object stays alive until the copy ends.
+                GC.KeepAlive(this);
+                return managed;
             }
 
             ~ImageFromScannerStructPointer()
@@ -134,7 +142,10 @@ namespace ChameleonCSharpWrapper
 
             public sCcgDecodeResult AsManaged()
             {
-                return (sCcgDecodeResult)Marshal.PtrToStructure(DataPtr, typeof(sCcgDecodeResult));
+                var managed = (sCcgDecodeResult)Marshal.PtrToStructure(DataPtr, typeof(sCcgDecodeResult));
+                // The finalizer frees DataPtr, so this object stays alive until the copy ends.
+                GC.KeepAlive(this);
+                return managed;
             }
 
             ~sCcgDecodeResultPtr()
@@ -160,10 +171,9 @@ namespace ChameleonCSharpWrapper
             public TPointer(in T value)
             {
                 DataPtr = Marshal.AllocHGlobal(Marshal.SizeOf<T>());
-                // The final argument is true, so whatever this freshly allocated memory holds is
-                // treated as an old struct and released first. For T types with reference fields
-                // this relies on that memory content.
-                Marshal.StructureToPtr(value, DataPtr, true);
+                // The final argument is false: this freshly allocated memory holds no old struct
+                // to release.
+                Marshal.StructureToPtr(value, DataPtr, false);
             }
 
             public TPointer()
@@ -175,7 +185,10 @@ namespace ChameleonCSharpWrapper
 
             public T AsManaged()
             {
-                return (T)Marshal.PtrToStructure(DataPtr, typeof(T));
+                var managed = (T)Marshal.PtrToStructure(DataPtr, typeof(T));
+                // The finalizer frees DataPtr, so this object stays alive until the copy ends.
+                GC.KeepAlive(this);
+                return managed;
             }
 
             ~TPointer()

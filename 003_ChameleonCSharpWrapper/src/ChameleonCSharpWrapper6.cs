@@ -30,12 +30,14 @@ namespace ChameleonCSharpWrapper
         internal static void CopyTToPointer<T>(IntPtr target, T value)
         {
             // A temporary unmanaged copy of the value is made and then copied into target. The
-            // temporary block is freed only when the TPointer finalizer runs.
+            // temporary block is freed only when the TPointer finalizer runs, so it is kept alive
+            // until the copy ends.
             var sourcePtr = new TPointer<T>(value);
 
             // Exactly TSize bytes are written, so target must point at memory of at least
             // Marshal.SizeOf<T>() bytes. For uint that is 4 bytes.
             ChameleonNative.CopyMemory(target, sourcePtr.DataPtr, ((uint)TPointer<T>.TSize));
+            GC.KeepAlive(sourcePtr);
         }
 
         /// <summary>
@@ -288,7 +290,7 @@ namespace ChameleonCSharpWrapper
 
         public CuResult StartLoop(ScanParameters parameters)
         {
-            // The struct copy lives only as long as this local. After StartLoop returns it may be
+            // The struct copy is kept alive through the call. After StartLoop returns it may be
             // finalized, so the native side must copy the parameters during the call.
             var scanParameters = parameters.Pointer;
 
@@ -297,6 +299,7 @@ namespace ChameleonCSharpWrapper
                                                                   LooopPaperCallback,
                                                                   LoopScanCallback,
                                                                   LoopStatusCallback);
+            GC.KeepAlive(scanParameters);
 
             return ret;
         }
