@@ -1,7 +1,7 @@
 # Builds the stand-ins (stubs/), the wrapper, the demo and the tests; runs the tests or the demo.
 STUBS := build/stubs
 LIBS := $(STUBS)/libCuChameleon.so $(STUBS)/libgdi32.so
-DEMO := 001_PrjChameleonCSharpDemo/bin/Debug/net48/PrjChameleonCSharpDemo.exe
+DEMO := PrjChameleonCSharpDemo/bin/Debug/net48/PrjChameleonCSharpDemo.exe
 export LD_LIBRARY_PATH := $(CURDIR)/$(STUBS):$(LD_LIBRARY_PATH)
 
 .PHONY: all stubs build test run clean
@@ -27,7 +27,7 @@ test: build
 	HOME=$(CURDIR)/build/home DOTNET_CLI_HOME=$(HOME) xvfb-run -a dotnet test tests/ChameleonTests.csproj --no-build
 
 run: stubs
-	dotnet build 001_PrjChameleonCSharpDemo/PrjChameleonCSharpDemo.csproj
+	dotnet build PrjChameleonCSharpDemo/PrjChameleonCSharpDemo.csproj
 	mono $(DEMO)
 
 clean:
