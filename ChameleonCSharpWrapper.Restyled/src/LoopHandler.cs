@@ -155,13 +155,13 @@ namespace ChameleonCSharpWrapper
             return 0;
         }
 
-        int OnScanCallback(uint deviceId, nint harware_status, uint result_code, nint move_after_scan)
+        int OnScanCallback(uint deviceId, nint hardware_status, uint result_code, nint move_after_scan)
         {
             // retrieve the return code
             var returnCode = (CuResult)result_code;
 
             // retrieve the hardware status
-            var chDeviceHwStatus = PointerToInstance<CHDeviceHwStatus, sCHDeviceHwStatus>(harware_status);
+            var chDeviceHwStatus = PointerToInstance<CHDeviceHwStatus, sCHDeviceHwStatus>(hardware_status);
 
             // Modify the move status in response to the return code and status
             var moveAfterScan = (uint)OnScanChange(returnCode, chDeviceHwStatus);

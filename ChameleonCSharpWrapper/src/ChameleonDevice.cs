@@ -299,16 +299,16 @@ namespace ChameleonCSharpWrapper
         /// </summary>
         public CuResult VoidTicket(VoidData voidData, uint yMovementDot, FormStanding movementAfterVoid, uint printDensity)
         {
-            TypeUtils.BytesArrayPointer voidDatBuffer = voidData.VoidDataPtr;
+            TypeUtils.BytesArrayPointer voidDataBuffer = voidData.VoidDataPtr;
 
             var resultCode = (CuResult)ChameleonNative.Scanner_VoidTicket(DeviceID,
-                voidDatBuffer.DataPtr,
+                voidDataBuffer.DataPtr,
                 voidData.BufferSize,
                 yMovementDot,
                 (byte)movementAfterVoid,
                 printDensity,
                 0);
-            GC.KeepAlive(voidDatBuffer);
+            GC.KeepAlive(voidDataBuffer);
             return resultCode;
         }
 

@@ -216,11 +216,11 @@ namespace ChameleonCSharpWrapper
             return 0;
         }
 
-        private Int32 OnScanCallback(UInt32 deviceId, IntPtr harware_status, UInt32 result_code, IntPtr move_after_scan)
+        private Int32 OnScanCallback(UInt32 deviceId, IntPtr hardware_status, UInt32 result_code, IntPtr move_after_scan)
         {
             CuResult converted_result_code = (CuResult)result_code;
             // The hardware status is copied into managed form before the user handler runs.
-            var converted_hardware_status = PointerToInstance<CHDeviceHwStatus, sCHDeviceHwStatus>(harware_status);
+            var converted_hardware_status = PointerToInstance<CHDeviceHwStatus, sCHDeviceHwStatus>(hardware_status);
             UInt32 result = (UInt32)OnScanChange(converted_result_code, converted_hardware_status);
             // The move mode is written back through move_after_scan; the native side reads it
             // after the callback returns.

@@ -21,7 +21,7 @@ namespace Prj_ChameleonCSharpDemo
         /// Swaps bytes 0 and 2 of each 3-byte pixel in place; it assumes the length is a multiple
         /// of 3.
         /// </summary>
-        static void GBR2RGB(byte[] bytes)
+        static void SwapRedAndBlue(byte[] bytes)
         {
             for (int i = 0; i < bytes.Length; i += 3)
             {
@@ -64,7 +64,7 @@ namespace Prj_ChameleonCSharpDemo
             {
                 // Modifies the caller's buffer in place; the greyscale path works on a new array
                 // instead.
-                GBR2RGB(rawByte); // RGB_24BIT is BGR actually
+                SwapRedAndBlue(rawByte); // RGB_24BIT is BGR actually
             }
             var pixelFormat = PixelFormat.Format24bppRgb;
             var bmp = new Bitmap(width, height, pixelFormat);

@@ -92,7 +92,7 @@ namespace Prj_ChameleonCSharpDemo
         /// The extension comes from the image format; unmapped formats show an error and write
         /// nothing.
         /// </summary>
-        public static bool SaveImageToFile(ImageFromScanner image, string filePathWithouExtension)
+        public static bool SaveImageToFile(ImageFromScanner image, string filePathWithoutExtension)
         {
             String fileExtension = "";
             try
@@ -104,7 +104,7 @@ namespace Prj_ChameleonCSharpDemo
                 MessageBox.Show("Image file write error!\nImage Format = " + image.Format.ToString() + " not supported", "Demo Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
-            String filePath = filePathWithouExtension + fileExtension;
+            String filePath = filePathWithoutExtension + fileExtension;
             return ByteArrayToFile(filePath, image.ImageBuffer);
         }
 

@@ -123,14 +123,14 @@ namespace Prj_ChameleonCSharpDemo
             this.comboBox_Side.DataSource = (new BindingSource(new System.Collections.Generic.List<string>(TypeConverter.StringToScanSide.Keys.ToList<string>()), null));
 
             BindingSource bsResolution = new BindingSource();
-            var resolulutionKeyList = new System.Collections.Generic.List<string>(TypeConverter.StringToImageResolution.Keys.ToList<string>());
-            bsResolution.DataSource = (resolulutionKeyList);
+            var resolutionKeyList = new System.Collections.Generic.List<string>(TypeConverter.StringToImageResolution.Keys.ToList<string>());
+            bsResolution.DataSource = (resolutionKeyList);
             this.comboBox_Resolution.DataSource = bsResolution;
             // The entry mapped to Dpi_300 is searched for rather than assumed to be at a fixed
             // position. This keeps the combo in step with ScanResolution's default. If no key maps
             // to Dpi_300, the default selection stays.
-            for (int i = 0; i < resolulutionKeyList.Count(); i++)
-                if (TypeConverter.StringToImageResolution[resolulutionKeyList[i]] == ImageResolution.Dpi_300)
+            for (int i = 0; i < resolutionKeyList.Count(); i++)
+                if (TypeConverter.StringToImageResolution[resolutionKeyList[i]] == ImageResolution.Dpi_300)
                     this.comboBox_Resolution.SelectedIndex = i;
 
             this.comboBox_Depth.DataSource = (new BindingSource(new System.Collections.Generic.List<string>(TypeConverter.StringToRAWBitDepth.Keys.ToList<string>()), null));
@@ -210,7 +210,7 @@ namespace Prj_ChameleonCSharpDemo
             var res = Chameleon.GetAvailableDevices(eCommunicationPort.USB, 10, 5);
             if (res.Result != CuResult.Ok)
             {
-                ThrowIfNotOK(res.Result);
+                ShowErrorIfNotOK(res.Result);
                 return false;
             }
 
@@ -286,7 +286,7 @@ namespace Prj_ChameleonCSharpDemo
                     res = SelectedDevice.Connect();
                 }
                 // Shows the error on failure. The UI below changes only on Ok.
-                ThrowIfNotOK(res);
+                ShowErrorIfNotOK(res);
                 if (res == CuResult.Ok)
                 {
                     connect_button.Text = "Disconnect";
@@ -566,7 +566,7 @@ namespace Prj_ChameleonCSharpDemo
                     {
                         // Uses the PRN bytes loaded when branding was enabled.
                         voidResult = VoidAfterScan(new VoidData(Parent.voidPrn), Height, FormStanding.Top, 52);
-                        MainForm.ThrowIfNotOK(voidResult);
+                        MainForm.ShowErrorIfNotOK(voidResult);
                     }
                 }
                 return MoveMode;
@@ -905,7 +905,7 @@ namespace Prj_ChameleonCSharpDemo
             if (SelectedDevice != null)
             {
                 var caps = SelectedDevice.GetScanCapabilities();
-                ThrowIfNotOK(caps.Result);
+                ShowErrorIfNotOK(caps.Result);
                 if (caps.Result != CuResult.Ok)
                     return false;
                 if (!caps.Value.CisUp && (SelectedScanSide == ScanSide.Side_A || SelectedScanSide == ScanSide.Side_AB))
@@ -940,7 +940,7 @@ namespace Prj_ChameleonCSharpDemo
             // With branding active, the form is held at Top so VoidTicket can print on it.
             // VoidTicket then receives the user's FormStanding to finish the movement.
             var scanRes = SelectedDevice.StartScanner(getVoidActive() ? SelectedScanParametersWithHold : SelectedScanParameters);
-            ThrowIfNotOK(scanRes.Result);
+            ShowErrorIfNotOK(scanRes.Result);
             if (scanRes.Result != CuResult.Ok)
             {
                 updateVoidShow(true);
@@ -948,7 +948,7 @@ namespace Prj_ChameleonCSharpDemo
             }
 
             var scanImagesRet = SelectedDevice.GetLastScannerImages();
-            ThrowIfNotOK(scanImagesRet.Result);
+            ShowErrorIfNotOK(scanImagesRet.Result);
             if (scanImagesRet.Result != CuResult.Ok)
             {
                 updateVoidShow(true);
@@ -1010,7 +1010,7 @@ namespace Prj_ChameleonCSharpDemo
                 {
                     uint Height = (uint)(numericUpDown_VoidY.Value);
                     voidResult = SelectedDevice.VoidTicket(new VoidData(voidPrn), Height, SelectedFormStanding, 52);
-                    ThrowIfNotOK(voidResult);
+                    ShowErrorIfNotOK(voidResult);
                 }
                 else
                 {
@@ -1028,7 +1028,7 @@ namespace Prj_ChameleonCSharpDemo
                         {
                             uint Height = (uint)(FieldPosition.Value.VoidTop);
                             voidResult = SelectedDevice.VoidTicket(new VoidData(voidPrn), Height, SelectedFormStanding, 52);
-                            ThrowIfNotOK(voidResult);
+                            ShowErrorIfNotOK(voidResult);
                         }
                     }
                     // if void succeded, no need to move form
@@ -1059,7 +1059,7 @@ namespace Prj_ChameleonCSharpDemo
                 return;
             }
             var statusRes = SelectedDevice.GetStatus();
-            ThrowIfNotOK(statusRes.Result);
+            ShowErrorIfNotOK(statusRes.Result);
             if (statusRes.Result != CuResult.Ok)
                 return;
             textBox_Output.Text = statusRes.Data.ToString();
@@ -1200,7 +1200,7 @@ namespace Prj_ChameleonCSharpDemo
                 bSoftwareDecoderNotAvailable = true;
                 return ReinitLibrary(true);
             }
-            if (!ThrowIfNotOK(res))
+            if (!ShowErrorIfNotOK(res))
                 return false;
 
             // The device list is refreshed on every init. During connect this runs before Connect,
@@ -1447,7 +1447,7 @@ namespace Prj_ChameleonCSharpDemo
         /// <summary>
         /// Shows the error and returns false for any non-Ok result. It never throws.
         /// </summary>
-        private static bool ThrowIfNotOK(CuResult result)
+        private static bool ShowErrorIfNotOK(CuResult result)
         {
             if (result != CuResult.Ok)
             {
@@ -1549,7 +1549,7 @@ namespace Prj_ChameleonCSharpDemo
                 return;
             }
             var cmc7ret = SelectedDevice.GetMICRData_CMC7(512);
-            ThrowIfNotOK(cmc7ret.Result);
+            ShowErrorIfNotOK(cmc7ret.Result);
             if (cmc7ret.Result != CuResult.Ok)
                 return;
             textBox_CMC7.Text = cmc7ret.Value;
