@@ -20,18 +20,18 @@ namespace ChameleonTests
             Assert.All(TypeConverter.StringToImageFileFormat.Values, f => Assert.True(TypeConverter.ImageFileFormatToFileFormat.ContainsKey(f)));
             Assert.Equal(".tiff", TypeConverter.ImageFileFormatToFileFormat[TypeConverter.StringToImageFileFormat["TIFF_COMP_CCITT3"]]);
             Assert.Equal(".jpeg", TypeConverter.ImageFileFormatToFileFormat[ImageFileFormat.IFF_JPEG_NATIVE]);
-            Assert.Equal(ScanSide.Side_B, TypeConverter.StringToScanSide["Only Back"]);
-            Assert.Equal(ImageResolution.Dpi_300, TypeConverter.StringToImageResolution["300 DPI"]);
-            Assert.Equal(RAWBitDepth.Color, TypeConverter.StringToRAWBitDepth["Color 24 bit"]);
-            Assert.Equal(ImageChannel.Gray, TypeConverter.StringToImageChannel["Grey"]);
+            Assert.Equal(ScanSide.SIDE_ONLY_BACK, TypeConverter.StringToScanSide["Only Back"]);
+            Assert.Equal(ImageResolution.IR_300, TypeConverter.StringToImageResolution["300 DPI"]);
+            Assert.Equal(RAWBitDepth.RGB_24BIT, TypeConverter.StringToRAWBitDepth["Color 24 bit"]);
+            Assert.Equal(ImageChannel.NIP_C_GREY, TypeConverter.StringToImageChannel["Grey"]);
             Assert.Equal(DoubleSheetDetectOpt.DS_3_LOW, TypeConverter.StringToDoubleSheetDetectOpt["3 (low, scanner A4)"]);
             Assert.Equal(PaperHeldBackDetectionOpt.PHB_ON, TypeConverter.StringToPaperHeldBackDetectionOpt["On"]);
             Assert.Equal(eCuLogVerbosity.CU_LOG_DEFAULT, TypeConverter.StringToLogVerbosity["2 - Error (Default)"]);
             Assert.Equal(eCuLogVerbosity.CU_LOG_DISABLED, TypeConverter.StringToLogVerbosity["0 - Disabled"]);
-            Assert.Equal(FormStanding.Top, TypeConverter.StringToFormStanding["Move Back"]);
-            Assert.Equal(FormStanding.Hold, TypeConverter.StringToFormStanding["Hold Ticket"]);
+            Assert.Equal(FormStanding.FS_MOVE_BACK, TypeConverter.StringToFormStanding["Move Back"]);
+            Assert.Equal(FormStanding.FS_HOLD_TIGHT, TypeConverter.StringToFormStanding["Hold Ticket"]);
 
-            Assert.Equal(FormMovement.Continue, TypeConverter.formStandingToMovement(FormStanding.FS_MOVE_FRONT));
+            Assert.Equal(FormMovement.FM_MOVE_LEFT, TypeConverter.formStandingToMovement(FormStanding.FS_MOVE_FRONT));
             Assert.Equal(FormMovement.FM_MOVE_RIGHT, TypeConverter.formStandingToMovement(FormStanding.FS_MOVE_BACK));
             Assert.Null(TypeConverter.formStandingToMovement(FormStanding.FS_HOLD_TIGHT));
         }
@@ -138,7 +138,7 @@ namespace ChameleonTests
         [Fact]
         public void ErrorTextsAndDepthBits()
         {
-            Assert.Equal("No error", ChameleonTypesDetails.GetErrorDescrition(CuResult.Ok));
+            Assert.Equal("No error", ChameleonTypesDetails.GetErrorDescrition(CuResult.Success));
             Assert.Equal("Decoder software license not valid", ChameleonTypesDetails.GetErrorDescrition(CuResult.ErrorInvalidDecLicense));
             Assert.Equal("Unknown error", ChameleonTypesDetails.GetErrorDescrition(CuResult.ErrorNullDecLicense));
             Assert.Equal(24, ChameleonTypesDetails.ConvertImageColorDepthToBpp(ImageColorDepthType.PngRGBA));

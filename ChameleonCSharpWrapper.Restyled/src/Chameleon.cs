@@ -34,7 +34,7 @@ namespace ChameleonCSharpWrapper
 
             CuResult res = (CuResult)ChameleonNative.GetLibraryRelease(strPtr.DataPtr, (uint)strPtr.Length);
 
-            if (res != CuResult.OK)
+            if (res != CuResult.Success)
             {
                 return new Maybe<string>(res, null);
             }
@@ -53,7 +53,7 @@ namespace ChameleonCSharpWrapper
 
             CuResult scanner_getDeviceAvailablesResult = (CuResult)ChameleonNative.Scanner_GetDevicesAvailable(scannerArrayPtr.DataPtr, mDevCountPtr.DataPtr, (byte)port, searchTimeSpan, 0, IntPtr.Zero);
 
-            if (scanner_getDeviceAvailablesResult != CuResult.OK)
+            if (scanner_getDeviceAvailablesResult != CuResult.Success)
             {
                 return new Maybe<ChameleonDevice[]>(scanner_getDeviceAvailablesResult, null);
             }

@@ -45,7 +45,7 @@ namespace ChameleonCSharpWrapper
             var outPtr = new TypeUtils.StringPointer(stringLength);
 
             CuResult res = (CuResult)func(DeviceID, outPtr.DataPtr, (uint)outPtr.Length);
-            if (res != CuResult.OK)
+            if (res != CuResult.Success)
             {
                 return new Maybe<string>(res, null);
             }
@@ -84,7 +84,7 @@ namespace ChameleonCSharpWrapper
             var outPtr = BaseChameleonInputOutput<StructEquivalent>.EmptyStructEquivalentPtr();
 
             CuResult res = (CuResult)function(DeviceID, outPtr.DataPtr);
-            if (res != CuResult.OK)
+            if (res != CuResult.Success)
             {
                 return new Maybe<T>(res, default);
             }
@@ -108,7 +108,7 @@ namespace ChameleonCSharpWrapper
 
             CuResult res = (CuResult)function(DeviceID, outPtr.DataPtr);
 
-            if (res != CuResult.OK)
+            if (res != CuResult.Success)
             {
                 return new Maybe<T>(res, default);
             }
@@ -143,7 +143,7 @@ namespace ChameleonCSharpWrapper
 
             CuResult res = (CuResult)ChameleonNative.Decoder_GeneralParam_get(valuePtr.DataPtr, outputPtr.DataPtr);
 
-            if (res != CuResult.OK)
+            if (res != CuResult.Success)
             {
                 return new Maybe<Tuple<string, int>>(res, null);
             }
@@ -179,7 +179,7 @@ namespace ChameleonCSharpWrapper
 
             CuResult res = (CuResult)ChameleonNative.Decoder_ExtractFieldPosition(decodinResultPtr.DataPtr, fieldIDPtr.DataPtr, fieldPosPtr.DataPtr);
 
-            if (res != CuResult.OK)
+            if (res != CuResult.Success)
             {
                 return new Maybe<DecoderFieldPosition>(res, null);
             }
@@ -226,7 +226,7 @@ namespace ChameleonCSharpWrapper
 
             CuResult res = (CuResult)ChameleonNative.Decoder_DeviceParam_get(DeviceID, valuePtr.DataPtr, outputPtr.DataPtr);
 
-            if (res != CuResult.OK)
+            if (res != CuResult.Success)
             {
                 return new Maybe<Tuple<string, int>>(res, null);
             }
@@ -259,7 +259,7 @@ namespace ChameleonCSharpWrapper
 
             CuResult res = (CuResult)ChameleonNative.Decoder_GetLastDecode(DeviceID, structEquivalent.DataPtr, outSizePtr.DataPtr);
 
-            if (res != CuResult.OK)
+            if (res != CuResult.Success)
             {
                 return new Maybe<CcgDecodeResult>(res, null);
             }
@@ -270,7 +270,7 @@ namespace ChameleonCSharpWrapper
                 var outPtr = new TypeUtils.sCcgDecodeResultPtr((int)outSizePtr.AsManaged());
                 res = (CuResult)ChameleonNative.Decoder_GetLastDecodeResult(DeviceID, outPtr.DataPtr);
 
-                if (res != CuResult.OK)
+                if (res != CuResult.Success)
                 {
                     return new Maybe<CcgDecodeResult>(res, null);
                 }
@@ -343,7 +343,7 @@ namespace ChameleonCSharpWrapper
         {
             CuResult res = (CuResult)ChameleonNative.Scanner_Connect(DeviceID);
 
-            if (res == CuResult.OK)
+            if (res == CuResult.Success)
             {
                 // The flag changes only on OK, so a failed connect or disconnect leaves the
                 // previous state.
@@ -357,7 +357,7 @@ namespace ChameleonCSharpWrapper
         {
             CuResult res = (CuResult)ChameleonNative.Scanner_Disconnect(DeviceID);
 
-            if (res == CuResult.OK)
+            if (res == CuResult.Success)
             {
                 IsConnected = false;
             }
@@ -377,7 +377,7 @@ namespace ChameleonCSharpWrapper
 
             CuResult res = (CuResult)ChameleonNative.Scanner_GetStatusEx(DeviceID, scannerStatusPtr.DataPtr, scannerStatusExtendedPtr.DataPtr);
 
-            if (res != CuResult.OK)
+            if (res != CuResult.Success)
             {
                 return new Maybe<Tuple<ScannerStatus, ScannerStatusExtended>>(res, null);
             }
@@ -404,7 +404,7 @@ namespace ChameleonCSharpWrapper
         {
             CuResult res = ((CuResult)ChameleonNative.Scanner_IsOnline(DeviceID));
 
-            return res == CuResult.OK;
+            return res == CuResult.Success;
         }
 
         /// <summary>
@@ -420,7 +420,7 @@ namespace ChameleonCSharpWrapper
 
             CuResult res = (CuResult)ChameleonNative.Scanner_StartScan(DeviceID, structEquivalent.DataPtr, outFrontDocumentSizePtr.DataPtr, outBackDocumentSizePtr.DataPtr);
 
-            if (res != CuResult.OK)
+            if (res != CuResult.Success)
             {
                 return new Maybe<Tuple<uint, uint>>(res, null);
             }
@@ -441,7 +441,7 @@ namespace ChameleonCSharpWrapper
 
             CuResult res = (CuResult)ChameleonNative.Scanner_GetLastImageDataSize(DeviceID, bufferFrontSizePtr.DataPtr, bufferBackSizePtr.DataPtr);
 
-            if (res != CuResult.OK)
+            if (res != CuResult.Success)
             {
                 return new Maybe<ScannerImages>(res, null);
             }
@@ -457,7 +457,7 @@ namespace ChameleonCSharpWrapper
 
                 res = (CuResult)ChameleonNative.Scanner_GetLastImageData(DeviceID, scannerImageFrontPtr.DataPtr, scannerImageBackPtr.DataPtr);
 
-                if (res != CuResult.OK)
+                if (res != CuResult.Success)
                 {
                     return new Maybe<ScannerImages>(res, null);
                 }
@@ -509,7 +509,7 @@ namespace ChameleonCSharpWrapper
 
             CuResult res = (CuResult)ChameleonNative.Scanner_GetMICRData_CMC7(DeviceID, micrPtr.DataPtr, (uint)micrPtr.Length, outPtr.DataPtr);
 
-            if (res != CuResult.OK)
+            if (res != CuResult.Success)
             {
                 return new Maybe<string>(res, null);
             }

@@ -15,7 +15,7 @@ namespace ChameleonCSharpWrapper
         {
             return value switch
             {
-                CuResult.OK => "No error",
+                CuResult.Success => "No error",
                 CuResult.NotInitialized => "Not initialized",
                 CuResult.AlreadyInitialized => "Already initialized. Please deinitilize before re-initialize",
                 CuResult.DecoderNotSupported => "Decoder is not supported",

@@ -24,7 +24,7 @@ namespace ChameleonCSharpWrapper
 
             // On a non-Ok result the Maybe carries null. Reading Data on it throws a
             // ChameleonException.
-            if (ret != CuResult.RC_CHCCGW_Ok) return new Maybe<CHLoopParams>(ret, null);
+            if (ret != CuResult.Success) return new Maybe<CHLoopParams>(ret, null);
 
             var chLoopParams = new CHLoopParams();
 

@@ -3,7 +3,7 @@ using System;
 namespace ChameleonCSharpWrapper
 {
     /// <summary>
-    /// A result code paired with a value. Value is only meaningful when Result is RC_CHCCGW_Ok.
+    /// A result code paired with a value. Value is only meaningful when Result is Success.
     /// </summary>
     public class Maybe<T>
     {
@@ -21,7 +21,7 @@ namespace ChameleonCSharpWrapper
         {
             // A failure is passed on unchanged and func is not run, so func only ever sees the
             // value of a successful call.
-            if (Result != CuResult.RC_CHCCGW_Ok) return new Maybe<M>(Result, default);
+            if (Result != CuResult.Success) return new Maybe<M>(Result, default);
 
             return new Maybe<M>(Result, func(Value));
         }
@@ -32,7 +32,7 @@ namespace ChameleonCSharpWrapper
             {
                 // Data throws on any non-Ok result, while Value gives the raw field without
                 // checking.
-                if (Result != CuResult.RC_CHCCGW_Ok) throw new ChameleonException(Result);
+                if (Result != CuResult.Success) throw new ChameleonException(Result);
 
                 return Value;
             }

@@ -301,14 +301,12 @@ namespace ChameleonCSharpWrapper
     }
 
     /// <summary>
-    /// Result code of every native call. Aliases (CH_SUCCESS, Ok, ErrorInvalidDecLicense) repeat
-    /// the value of the member they name.
+    /// Result code of every native call. ErrorInvalidDecLicense repeats the value of
+    /// DecoderLicenseInvalid.
     /// </summary>
     public enum CuResult : ulong
     {
         Success = 0,
-        CH_SUCCESS = Success,
-        Ok = Success,
         NotInitialized = 1,
         AlreadyInitialized = 2,
         DecoderNotSupported = 3,
@@ -372,9 +370,6 @@ namespace ChameleonCSharpWrapper
         SIDE_ONLY_FRONT = 1,
         SIDE_ONLY_BACK = 2,
         SIDE_BACK_FRONT = 3,
-        Side_A = SIDE_ONLY_FRONT,
-        Side_B = SIDE_ONLY_BACK,
-        Side_AB = SIDE_BACK_FRONT,
     }
 
     /// <summary>
@@ -388,7 +383,6 @@ namespace ChameleonCSharpWrapper
         IR_250 = 250,
         IR_300 = 300,
         IR_600 = 600,
-        Dpi_300 = IR_300,
     }
 
     public enum ImageFileFormat : ulong
@@ -403,7 +397,6 @@ namespace ChameleonCSharpWrapper
         IFF_PNG = 7,
         IFF_JPEG = 8,
         IFF_JPEG_NATIVE = 9,
-        PNG = IFF_PNG,
     }
 
     /// <summary>
@@ -424,9 +417,6 @@ namespace ChameleonCSharpWrapper
         FS_MOVE_FRONT = 0,
         FS_MOVE_BACK = 1,
         FS_HOLD_TIGHT = 2,
-        Continue = FS_MOVE_FRONT,
-        Top = FS_MOVE_BACK,
-        Hold = FS_HOLD_TIGHT,
     }
 
     /// <summary>
@@ -437,7 +427,6 @@ namespace ChameleonCSharpWrapper
         FM_MOVE_LEFT = 0,
         FM_MOVE_RIGHT = 1,
         Hold = 2,
-        Continue = FM_MOVE_LEFT,
     }
 
     /// <summary>
@@ -448,9 +437,6 @@ namespace ChameleonCSharpWrapper
         BLACK_AND_WHITE = 1,
         GREYSCALE_8BIT = 8,
         RGB_24BIT = 24,
-        BlackWhite = BLACK_AND_WHITE,
-        Gray = GREYSCALE_8BIT,
-        Color = RGB_24BIT,
     }
 
     /// <summary>
@@ -465,7 +451,6 @@ namespace ChameleonCSharpWrapper
         NIP_C_B = 0x0400,
         NIP_C_UV = 0x0500,
         NIP_C_COLOR_AND_UV = 0x0600,
-        Gray = NIP_C_GREY,
     }
 
     /// <summary>

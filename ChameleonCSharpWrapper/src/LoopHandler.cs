@@ -64,7 +64,7 @@ namespace ChameleonCSharpWrapper
             CuResult ret_code = (CuResult)ChameleonNative.ScannerLoop_Param_get(structEquivalent.DataPtr);
             // On failure the Maybe carries the code and a null value; reading Data on it throws
             // ChameleonException.
-            if (ret_code != CuResult.CH_SUCCESS) { return new Maybe<CHLoopParams>(ret_code, null); }
+            if (ret_code != CuResult.Success) { return new Maybe<CHLoopParams>(ret_code, null); }
             CHLoopParams buffer = new CHLoopParams();
             buffer.FillWithStructEquivalent(structEquivalent.AsManaged());
             return new Maybe<CHLoopParams>(ret_code, buffer);

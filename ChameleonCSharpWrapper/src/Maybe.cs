@@ -37,7 +37,7 @@ namespace ChameleonCSharpWrapper
         {
             // A failed result passes its code through without calling func, so func only ever sees
             // the value of a success.
-            if (Result != CuResult.CH_SUCCESS) { return new Maybe<M>(Result, null); }
+            if (Result != CuResult.Success) { return new Maybe<M>(Result, null); }
             // func is called even when Value is null, as long as the result is a success.
             return new Maybe<M>(Result, func(Value));
         }
@@ -45,14 +45,14 @@ namespace ChameleonCSharpWrapper
         /// <summary>
         /// Unwrapped the maybe
         /// </summary>
-        /// <returns>Wrapped value if CuResult equal to <see cref="CuResult.CH_SUCCESS"/></returns>
+        /// <returns>Wrapped value if CuResult equal to <see cref="CuResult.Success"/></returns>
         public T Data
         {
             get
             {
                 // Reading Data on a failed result throws instead of handing back a possibly null
                 // Value.
-                if (Result != CuResult.CH_SUCCESS) { throw new ChameleonException(Result); }
+                if (Result != CuResult.Success) { throw new ChameleonException(Result); }
                 return Value;
             }
         }

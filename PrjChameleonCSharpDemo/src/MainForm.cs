@@ -68,16 +68,16 @@ namespace Prj_ChameleonCSharpDemo
         private LoopImplementation LoopDevice = null;
 
         // Device params
-        private ScanSide SelectedScanSide = ScanSide.Side_B;
-        private ImageResolution ScanResolution = ImageResolution.Dpi_300;
-        public ImageFileFormat SelectedFileFormat = ImageFileFormat.PNG;
-        public FormStanding SelectedFormStanding = FormStanding.Continue;
+        private ScanSide SelectedScanSide = ScanSide.SIDE_ONLY_BACK;
+        private ImageResolution ScanResolution = ImageResolution.IR_300;
+        public ImageFileFormat SelectedFileFormat = ImageFileFormat.IFF_PNG;
+        public FormStanding SelectedFormStanding = FormStanding.FS_MOVE_FRONT;
         /// <summary>
         /// Matches the designer's JPEG quality default of 80.
         /// </summary>
         private int JPEGQuality = 80;
-        public RAWBitDepth SelectedColorDepth = RAWBitDepth.Gray;
-        private ImageChannel SelectedColorChannel = ImageChannel.Gray;
+        public RAWBitDepth SelectedColorDepth = RAWBitDepth.GREYSCALE_8BIT;
+        private ImageChannel SelectedColorChannel = ImageChannel.NIP_C_GREY;
         private int SelectedBrightness = 0;
         /// <summary>
         /// The checkbox handlers toggle these instead of reading Checked. They must start false to
@@ -126,11 +126,11 @@ namespace Prj_ChameleonCSharpDemo
             var resolutionKeyList = new System.Collections.Generic.List<string>(TypeConverter.StringToImageResolution.Keys.ToList<string>());
             bsResolution.DataSource = (resolutionKeyList);
             this.comboBox_Resolution.DataSource = bsResolution;
-            // The entry mapped to Dpi_300 is searched for rather than assumed to be at a fixed
+            // The entry mapped to IR_300 is searched for rather than assumed to be at a fixed
             // position. This keeps the combo in step with ScanResolution's default. If no key maps
-            // to Dpi_300, the default selection stays.
+            // to IR_300, the default selection stays.
             for (int i = 0; i < resolutionKeyList.Count(); i++)
-                if (TypeConverter.StringToImageResolution[resolutionKeyList[i]] == ImageResolution.Dpi_300)
+                if (TypeConverter.StringToImageResolution[resolutionKeyList[i]] == ImageResolution.IR_300)
                     this.comboBox_Resolution.SelectedIndex = i;
 
             this.comboBox_Depth.DataSource = (new BindingSource(new System.Collections.Generic.List<string>(TypeConverter.StringToRAWBitDepth.Keys.ToList<string>()), null));
@@ -142,7 +142,7 @@ namespace Prj_ChameleonCSharpDemo
             var verbosityKeyList = new System.Collections.Generic.List<string>(TypeConverter.StringToLogVerbosity.Keys.ToList<string>());
             bsVerbosity.DataSource = (verbosityKeyList);
             this.comboBox_Verbosity.DataSource = bsVerbosity;
-            // Same search for Normal, keeping the combo in step with SelectedLogVerbosity.
+            // Same search for CU_LOG_DEFAULT, keeping the combo in step with SelectedLogVerbosity.
             for (int i = 0; i < verbosityKeyList.Count(); i++)
                 if (TypeConverter.StringToLogVerbosity[verbosityKeyList[i]] == eCuLogVerbosity.CU_LOG_DEFAULT)
                     this.comboBox_Verbosity.SelectedIndex = i;
@@ -208,7 +208,7 @@ namespace Prj_ChameleonCSharpDemo
             }
 
             var res = Chameleon.GetAvailableDevices(eCommunicationPort.USB, 10, 5);
-            if (res.Result != CuResult.Ok)
+            if (res.Result != CuResult.Success)
             {
                 ShowErrorIfNotOK(res.Result);
                 return false;
@@ -285,9 +285,9 @@ namespace Prj_ChameleonCSharpDemo
                         return;
                     res = SelectedDevice.Connect();
                 }
-                // Shows the error on failure. The UI below changes only on Ok.
+                // Shows the error on failure. The UI below changes only on Success.
                 ShowErrorIfNotOK(res);
-                if (res == CuResult.Ok)
+                if (res == CuResult.Success)
                 {
                     connect_button.Text = "Disconnect";
                     connect_button.BackColor = Color.OrangeRed;
@@ -351,17 +351,17 @@ namespace Prj_ChameleonCSharpDemo
                 // StartLoop. On failure LoopDevice is reset so the button stays START LOOP.
                 var loopParam = new CHLoopParams(((uint)PollingStatusTime), ((uint)PaperMinTimeFree), ((uint)PaperMinTimeCover));
                 var setParamsRes = LoopHandler.SetLoopParameters(loopParam);
-                if (setParamsRes != CuResult.Ok)
+                if (setParamsRes != CuResult.Success)
                 {
                     MessageBox.Show("Set loop parameter returned an error: " + setParamsRes, "Chameleon Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     LoopDevice = null;
                 }
                 else
                 {
-                    // The loop always scans with FormStanding.Top, so the form is held for
+                    // The loop always scans with FormStanding.FS_MOVE_BACK, so the form is held for
                     // possible branding. OnScanChange then returns the user's chosen MoveMode.
                     var startLoopRet = LoopDevice.StartLoop(SelectedScanParametersWithHold);
-                    if (startLoopRet == CuResult.Ok)
+                    if (startLoopRet == CuResult.Success)
                     {
                         button_StartLoop.Text = "STOP LOOP";
                         button_StartLoop.BackColor = Color.OrangeRed;
@@ -409,9 +409,9 @@ namespace Prj_ChameleonCSharpDemo
                 {
                     switch (Parent.SelectedFormStanding)
                     {
-                        case FormStanding.Continue: return eCHMoveMode.EJECT;
-                        case FormStanding.Top: return eCHMoveMode.RETRACT;
-                        case FormStanding.Hold: return eCHMoveMode.NO_MOVE;
+                        case FormStanding.FS_MOVE_FRONT: return eCHMoveMode.EJECT;
+                        case FormStanding.FS_MOVE_BACK: return eCHMoveMode.RETRACT;
+                        case FormStanding.FS_HOLD_TIGHT: return eCHMoveMode.NO_MOVE;
                     }
                     throw new ArgumentOutOfRangeException(nameof(MoveMode), $"Not expected {nameof(eCHMoveMode)} value: {MoveMode}");
                 }
@@ -425,7 +425,7 @@ namespace Prj_ChameleonCSharpDemo
             }
 
             /// <summary>
-            /// Only PaperDetected requests a one-page scan; every other paper status returns Idle.
+            /// Only PRESENT requests a scan; every other paper status returns NO_SCAN.
             /// </summary>
             public override eCHScanMode OnPaperChange(eCHPaperStatus paperStatus)
             {
@@ -460,11 +460,11 @@ namespace Prj_ChameleonCSharpDemo
             /// </summary>
             public override eCHMoveMode OnScanChange(CuResult returnCode, CHDeviceHwStatus hardwareStatus)
             {
-                if (returnCode != CuResult.Ok)
+                if (returnCode != CuResult.Success)
                     return MoveMode;
 
                 var scanImagesRet = ConnectedDevice.GetLastScannerImages();
-                if (scanImagesRet.Result != CuResult.Ok)
+                if (scanImagesRet.Result != CuResult.Success)
                     return MoveMode;
 
                 // UpdateImages
@@ -497,7 +497,7 @@ namespace Prj_ChameleonCSharpDemo
                     }));
 
                     lastImageDecoder = ConnectedDecoder.DecodeLastImage(DecodeKind);
-                    if (lastImageDecoder.Result != CuResult.Ok)
+                    if (lastImageDecoder.Result != CuResult.Success)
                     {
                         this.Parent.textBox_Output.Invoke(new Action(() =>
                         {
@@ -533,7 +533,7 @@ namespace Prj_ChameleonCSharpDemo
                 // Void
                 if (Parent.getVoidActive())
                 {
-                    // A non-Ok starting value, replaced only if a void is sent.
+                    // A non-Success starting value, replaced only if a void is sent.
                     CuResult voidResult = CuResult.CheckFwBadVersionProtocol;
                     // True means a height is ready to use. Field mode clears it and restores it
                     // only when the field's position is found. Otherwise no branding is sent.
@@ -544,13 +544,13 @@ namespace Prj_ChameleonCSharpDemo
                         retrieveHeight = false;
                         if (ConnectedDecoder == null)
                             MessageBox.Show("Branding Error : void Field not possible without decoder", "Branding not possible", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                        else if (lastImageDecoder == null || lastImageDecoder.Result != CuResult.Ok)
+                        else if (lastImageDecoder == null || lastImageDecoder.Result != CuResult.Success)
                             MessageBox.Show("Branding Error : no result found in image", "Branding not possible", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         else
                         {
                             string voidField = Parent.textBox_VoidField.Text;
                             var FieldPosition = ChameleonDecoder.ExtractFieldPosition(lastImageDecoder.Data.Data, voidField);
-                            if (FieldPosition.Result != CuResult.Ok)
+                            if (FieldPosition.Result != CuResult.Success)
                                 MessageBox.Show("Branding Error : field \"" + voidField + "\" not found in decoder result", "Branding not possible", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             else
                             {
@@ -565,7 +565,7 @@ namespace Prj_ChameleonCSharpDemo
                     if (retrieveHeight)
                     {
                         // Uses the PRN bytes loaded when branding was enabled.
-                        voidResult = VoidAfterScan(new VoidData(Parent.voidPrn), Height, FormStanding.Top, 52);
+                        voidResult = VoidAfterScan(new VoidData(Parent.voidPrn), Height, FormStanding.FS_MOVE_BACK, 52);
                         MainForm.ShowErrorIfNotOK(voidResult);
                     }
                 }
@@ -632,7 +632,7 @@ namespace Prj_ChameleonCSharpDemo
             // A failed query shows "Unavailable" for that item only; the remaining queries still
             // run.
             var firmwareRelease = SelectedDevice.GetFirmwareRelease(512);
-            if (firmwareRelease.Result == CuResult.Ok)
+            if (firmwareRelease.Result == CuResult.Success)
             {
                 textBox_FirmwareRelease.Text = firmwareRelease.Value;
             }
@@ -642,7 +642,7 @@ namespace Prj_ChameleonCSharpDemo
             }
 
             var hardwareRelease = SelectedDevice.GetHardwareRelease(512);
-            if (hardwareRelease.Result == CuResult.Ok)
+            if (hardwareRelease.Result == CuResult.Success)
             {
                 textBox_HardwareRelease.Text = hardwareRelease.Value;
             }
@@ -652,7 +652,7 @@ namespace Prj_ChameleonCSharpDemo
             }
 
             var modelRelease = SelectedDevice.GetModelRelease(512);
-            if (modelRelease.Result == CuResult.Ok)
+            if (modelRelease.Result == CuResult.Success)
             {
                 textBox_ScannerModel.Text = modelRelease.Value;
             }
@@ -666,7 +666,7 @@ namespace Prj_ChameleonCSharpDemo
             var caps = SelectedDevice.GetScanCapabilities();
             // When capabilities cannot be read, the CMC7 button stays disabled. Otherwise it is
             // enabled only if the device reports a CMC7 reader.
-            if (caps.Result != CuResult.Ok)
+            if (caps.Result != CuResult.Success)
             {
                 DeviceCapabilities = null;
                 textBox_MaxPaperSize.Text = "Unavailable";
@@ -898,7 +898,7 @@ namespace Prj_ChameleonCSharpDemo
 
         /// <summary>
         /// Capabilities are queried fresh each time. CisUp is required for side A, CisDown for side
-        /// B, and both for Side_AB. With no device selected this returns true.
+        /// B, and both for SIDE_BACK_FRONT. With no device selected this returns true.
         /// </summary>
         private bool checkParameters()
         {
@@ -906,14 +906,14 @@ namespace Prj_ChameleonCSharpDemo
             {
                 var caps = SelectedDevice.GetScanCapabilities();
                 ShowErrorIfNotOK(caps.Result);
-                if (caps.Result != CuResult.Ok)
+                if (caps.Result != CuResult.Success)
                     return false;
-                if (!caps.Value.CisUp && (SelectedScanSide == ScanSide.Side_A || SelectedScanSide == ScanSide.Side_AB))
+                if (!caps.Value.CisUp && (SelectedScanSide == ScanSide.SIDE_ONLY_FRONT || SelectedScanSide == ScanSide.SIDE_BACK_FRONT))
                 {
                     MessageBox.Show("Selected scan side A not supported by device", "Parameter Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
-                if (!caps.Value.CisDown && (SelectedScanSide == ScanSide.Side_B || SelectedScanSide == ScanSide.Side_AB))
+                if (!caps.Value.CisDown && (SelectedScanSide == ScanSide.SIDE_ONLY_BACK || SelectedScanSide == ScanSide.SIDE_BACK_FRONT))
                 {
                     MessageBox.Show("Selected scan side B not supported by device", "Parameter Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
@@ -937,11 +937,11 @@ namespace Prj_ChameleonCSharpDemo
             // Void controls are locked for the scan, and every exit path below re-enables them.
             updateVoidShow(false);
 
-            // With branding active, the form is held at Top so VoidTicket can print on it.
+            // With branding active, the form is held at the top so VoidTicket can print on it.
             // VoidTicket then receives the user's FormStanding to finish the movement.
             var scanRes = SelectedDevice.StartScanner(getVoidActive() ? SelectedScanParametersWithHold : SelectedScanParameters);
             ShowErrorIfNotOK(scanRes.Result);
-            if (scanRes.Result != CuResult.Ok)
+            if (scanRes.Result != CuResult.Success)
             {
                 updateVoidShow(true);
                 return;
@@ -949,7 +949,7 @@ namespace Prj_ChameleonCSharpDemo
 
             var scanImagesRet = SelectedDevice.GetLastScannerImages();
             ShowErrorIfNotOK(scanImagesRet.Result);
-            if (scanImagesRet.Result != CuResult.Ok)
+            if (scanImagesRet.Result != CuResult.Success)
             {
                 updateVoidShow(true);
                 return;
@@ -975,7 +975,7 @@ namespace Prj_ChameleonCSharpDemo
             {
                 label_Output.Text = "Decoder result";
                 lastImageDecoder = DeviceDecoder.DecodeLastImage(DecodeKind);
-                if (lastImageDecoder.Result != CuResult.Ok)
+                if (lastImageDecoder.Result != CuResult.Success)
                 {
                     textBox_Output.Text = $"Decoder Error = {lastImageDecoder.Result}";
                 }
@@ -1003,7 +1003,7 @@ namespace Prj_ChameleonCSharpDemo
             // Void
             if (getVoidActive())
             {
-                // Stays non-Ok unless a VoidTicket call runs. The field path relies on this to
+                // Stays non-Success unless a VoidTicket call runs. The field path relies on this to
                 // decide whether to move the form itself.
                 CuResult voidResult = CuResult.CheckFwBadVersionProtocol;
                 if (!getVoidActiveField())
@@ -1016,13 +1016,13 @@ namespace Prj_ChameleonCSharpDemo
                 {
                     if (DeviceDecoder == null)
                         MessageBox.Show("Branding Error : void Field not possible without decoder", "Branding not possible", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                    else if (lastImageDecoder == null || lastImageDecoder.Result != CuResult.Ok)
+                    else if (lastImageDecoder == null || lastImageDecoder.Result != CuResult.Success)
                         MessageBox.Show("Branding Error : no result found in image", "Branding not possible", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     else
                     {
                         string voidField = textBox_VoidField.Text;
                         var FieldPosition = ChameleonDecoder.ExtractFieldPosition(lastImageDecoder.Data.Data, voidField);
-                        if (FieldPosition.Result != CuResult.Ok)
+                        if (FieldPosition.Result != CuResult.Success)
                             MessageBox.Show("Branding Error : field \"" + voidField + "\" not found in decoder result", "Branding not possible", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         else
                         {
@@ -1032,14 +1032,14 @@ namespace Prj_ChameleonCSharpDemo
                         }
                     }
                     // if void succeded, no need to move form
-                    if (voidResult != CuResult.Ok)
+                    if (voidResult != CuResult.Success)
                     {
                         switch (SelectedFormStanding)
                         {
-                            case FormStanding.Continue:
-                                SelectedDevice.MoveForm(FormMovement.Continue);
+                            case FormStanding.FS_MOVE_FRONT:
+                                SelectedDevice.MoveForm(FormMovement.FM_MOVE_LEFT);
                                 break;
-                            case FormStanding.Hold:
+                            case FormStanding.FS_HOLD_TIGHT:
                                 SelectedDevice.MoveForm(FormMovement.Hold);
                                 break;
                             default:
@@ -1060,7 +1060,7 @@ namespace Prj_ChameleonCSharpDemo
             }
             var statusRes = SelectedDevice.GetStatus();
             ShowErrorIfNotOK(statusRes.Result);
-            if (statusRes.Result != CuResult.Ok)
+            if (statusRes.Result != CuResult.Success)
                 return;
             textBox_Output.Text = statusRes.Data.ToString();
             label_Output.Text = "Device status";
@@ -1089,7 +1089,7 @@ namespace Prj_ChameleonCSharpDemo
                     // dropped, leaving decoding off.
                     DeviceDecoder = new ChameleonDecoder(((ChameleonBase)SelectedDevice).DeviceID);
                     CuResult res = DeviceDecoder.LoadCardsFromPath(cardPath);
-                    if (res == CuResult.Ok)
+                    if (res == CuResult.Success)
                     {
                         button_LoadCards.Text = "DECODER ENABLED";
                         button_LoadCards.BackColor = Color.LimeGreen;
@@ -1125,7 +1125,7 @@ namespace Prj_ChameleonCSharpDemo
                     {
                         var cfgPath = dialogCfgFile.FileName;
                         CuResult res = DeviceDecoder.DeviceParam_load(cfgPath);
-                        if (res != CuResult.Ok)
+                        if (res != CuResult.Success)
                         {
                             MessageBox.Show("Decoder cannot load params with error: " + res.ToString(), "Chameleon Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             // A params failure still leaves the decoder enabled with the cards
@@ -1181,7 +1181,7 @@ namespace Prj_ChameleonCSharpDemo
         private bool ReinitLibrary(bool bDisableDecoder)
         {
             // The library is deinitialized first so that changed features, verbosity and log path
-            // apply. Controller is always requested, and Decoder only when neither license flag
+            // apply. The scanner feature is always requested, and Decoder only when neither license flag
             // blocks it.
             Chameleon.DeInitLibrary();
             ChameleonFeatures cuFeatures = ChameleonFeatures.GetFeatures().AddFeatures(eChameleonFeatures.eChameleonFeatures_EnableScanner);
@@ -1246,7 +1246,7 @@ namespace Prj_ChameleonCSharpDemo
                     string newFirmwarePath = folderDialog.SelectedPath;
                     // The selected folder is passed as the firmware location.
                     var firmResult = SelectedDevice.UpdateFirmware(newFirmwarePath, true);
-                    if (firmResult != CuResult.Ok)
+                    if (firmResult != CuResult.Success)
                     {
                         MessageBox.Show("Error during firmware upgrade: " + firmResult, "Chameleon Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
@@ -1366,7 +1366,7 @@ namespace Prj_ChameleonCSharpDemo
             );
         }
         /// <summary>
-        /// Identical to SelectedScanParameters except that the form is always held at Top.
+        /// Identical to SelectedScanParameters except that the form is always held at the top.
         /// </summary>
         public ScanParameters SelectedScanParametersWithHold
         {
@@ -1378,7 +1378,7 @@ namespace Prj_ChameleonCSharpDemo
                 (uint)JPEGQuality,
                 SelectedCropDeskew,
                 SelectedHardwareDeskew,
-                FormStanding.Top,
+                FormStanding.FS_MOVE_BACK,
                 SelectedDoubleSheetDetectOption,
                 SelectedPaperHeldBackDetection,
                 (short)(SelectedBrightness),
@@ -1392,9 +1392,9 @@ namespace Prj_ChameleonCSharpDemo
         {
             get
             {
-                // Color returns PngRGBA directly, so the Color case in the switch below is never
+                // RGB_24BIT returns PngRGBA directly, so the RGB_24BIT case in the switch below is never
                 // reached.
-                if (SelectedColorDepth == RAWBitDepth.Color)
+                if (SelectedColorDepth == RAWBitDepth.RGB_24BIT)
                 {
                     return ImageColorDepthType.PngRGBA;
                 }
@@ -1402,21 +1402,21 @@ namespace Prj_ChameleonCSharpDemo
                 int depth;
                 switch (SelectedColorDepth)
                 {
-                    case RAWBitDepth.BlackWhite:
+                    case RAWBitDepth.BLACK_AND_WHITE:
                         depth = 1;
                         break;
-                    case RAWBitDepth.Gray:
+                    case RAWBitDepth.GREYSCALE_8BIT:
                         depth = 8;
                         break;
-                    case RAWBitDepth.Color:
+                    case RAWBitDepth.RGB_24BIT:
                         depth = 24;
                         break;
                     default:
                         throw new ArgumentOutOfRangeException(nameof(SelectedColorDepth));
                 }
                 var channel = (int)SelectedColorChannel;
-                // Combines channel bits with the bit depth. For example, Gray gives depth 8, and
-                // the result is the channel's value OR 8.
+                // Combines channel bits with the bit depth. For example, GREYSCALE_8BIT gives depth
+                // 8, and the result is the channel's value OR 8.
                 return (ImageColorDepthType)(channel | depth);
             }
         }
@@ -1428,8 +1428,8 @@ namespace Prj_ChameleonCSharpDemo
                 var ret = WorkingParams.GetWorkingParams();
                 if (LogEnabledCheck)
                 {
-                    // Stealth always accompanies Log. Image logging and log backup are added only
-                    // when logging is enabled.
+                    // eLog_Output_FileSystem always accompanies eLog_Enable. Image logging and log
+                    // backup are added only when logging is enabled.
                     ret.AddFeatures(eCuWorkingParameter.eLog_Enable);
                     ret.AddFeatures(eCuWorkingParameter.eLog_Output_FileSystem);
                     if (LogImageCheck)
@@ -1445,11 +1445,11 @@ namespace Prj_ChameleonCSharpDemo
             }
         }
         /// <summary>
-        /// Shows the error and returns false for any non-Ok result. It never throws.
+        /// Shows the error and returns false for any result other than Success.
         /// </summary>
         private static bool ShowErrorIfNotOK(CuResult result)
         {
-            if (result != CuResult.Ok)
+            if (result != CuResult.Success)
             {
                 MessageBox.Show($"Chameleon Error: {result}", "Chameleon Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
@@ -1550,7 +1550,7 @@ namespace Prj_ChameleonCSharpDemo
             }
             var cmc7ret = SelectedDevice.GetMICRData_CMC7(512);
             ShowErrorIfNotOK(cmc7ret.Result);
-            if (cmc7ret.Result != CuResult.Ok)
+            if (cmc7ret.Result != CuResult.Success)
                 return;
             textBox_CMC7.Text = cmc7ret.Value;
         }
