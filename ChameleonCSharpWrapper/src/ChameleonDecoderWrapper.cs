@@ -112,8 +112,7 @@ namespace ChameleonCSharpWrapper
         /// </summary>
         public static Maybe<Tuple<string, int>> GeneralParam_get(string paramName)
         {
-            int dummy = 0;
-            TypeUtils.TPointer<int> pInput = new TypeUtils.TPointer<int>(dummy);
+            TypeUtils.TPointer<int> pInput = new TypeUtils.TPointer<int>(0);
             TypeUtils.StringPointer pParamName = new TypeUtils.StringPointer(paramName);
 
             CuResult resultCode = (CuResult)ChameleonNative.Decoder_GeneralParam_get(pParamName.DataPtr, pInput.DataPtr);
@@ -139,7 +138,7 @@ namespace ChameleonCSharpWrapper
         {
             TypeUtils.StringPointer pBuffer = new TypeUtils.StringPointer(filePath);
 
-            var resultCode = (CuResult)(CuResult)ChameleonNative.Decoder_GeneralParam_load(pBuffer.DataPtr);
+            var resultCode = (CuResult)ChameleonNative.Decoder_GeneralParam_load(pBuffer.DataPtr);
             GC.KeepAlive(pBuffer);
             return resultCode;
         }
@@ -199,8 +198,7 @@ namespace ChameleonCSharpWrapper
         /// </summary>
         public Maybe<Tuple<string, int>> DeviceParam_get(string paramName)
         {
-            int dummy = 0;
-            TypeUtils.TPointer<int> pInput = new TypeUtils.TPointer<int>(dummy);
+            TypeUtils.TPointer<int> pInput = new TypeUtils.TPointer<int>(0);
             TypeUtils.StringPointer configFilePath = new TypeUtils.StringPointer(paramName);
 
             CuResult resultCode = (CuResult)ChameleonNative.Decoder_DeviceParam_get(DeviceID, configFilePath.DataPtr, pInput.DataPtr);
@@ -234,8 +232,7 @@ namespace ChameleonCSharpWrapper
         public Maybe<CcgDecodeResult> DecodeLastImage(CcgDecodeData decodeData)
         {
             TypeUtils.TPointer<sCcgDecodeData> inputData = decodeData.Pointer;
-            uint size = 0;
-            TypeUtils.TPointer<UInt32> outputDataSizePointer = new TypeUtils.TPointer<UInt32>(size);
+            TypeUtils.TPointer<UInt32> outputDataSizePointer = new TypeUtils.TPointer<UInt32>(0);
             var resultCode = (CuResult)ChameleonNative.Decoder_GetLastDecode(DeviceID, inputData.DataPtr, outputDataSizePointer.DataPtr);
             GC.KeepAlive(inputData);
 

@@ -125,10 +125,8 @@ namespace ChameleonCSharpWrapper
         public Maybe<Tuple<uint, uint>> StartScanner(ScanParameters parameters)
         {
             TypeUtils.TPointer<ScanParametersStruct> inputParameters = parameters.Pointer;
-            uint size = 0;
-            TypeUtils.TPointer<UInt32> frontDataLen = new TypeUtils.TPointer<UInt32>(size);
-            size = 0;
-            TypeUtils.TPointer<UInt32> rearDataLen = new TypeUtils.TPointer<UInt32>(size);
+            TypeUtils.TPointer<UInt32> frontDataLen = new TypeUtils.TPointer<UInt32>(0);
+            TypeUtils.TPointer<UInt32> rearDataLen = new TypeUtils.TPointer<UInt32>(0);
 
             var resultCode = (CuResult)ChameleonNative.Scanner_StartScan(DeviceID, inputParameters.DataPtr, frontDataLen.DataPtr, rearDataLen.DataPtr);
             GC.KeepAlive(inputParameters);
@@ -148,10 +146,8 @@ namespace ChameleonCSharpWrapper
         public Maybe<ScannerImages> GetLastScannerImages()
         {
             //First we need to know the output data size
-            uint size = 0;
-            TypeUtils.TPointer<UInt32> frontDataLen = new TypeUtils.TPointer<UInt32>(size);
-            size = 0;
-            TypeUtils.TPointer<UInt32> rearDataLen = new TypeUtils.TPointer<UInt32>(size);
+            TypeUtils.TPointer<UInt32> frontDataLen = new TypeUtils.TPointer<UInt32>(0);
+            TypeUtils.TPointer<UInt32> rearDataLen = new TypeUtils.TPointer<UInt32>(0);
             var resultCode = (CuResult)ChameleonNative.Scanner_GetLastImageDataSize(DeviceID, frontDataLen.DataPtr, rearDataLen.DataPtr);
 
             if (resultCode != CuResult.Success)
@@ -206,8 +202,7 @@ namespace ChameleonCSharpWrapper
 
         public CuResult MoveForm(FormMovement movement)
         {
-            byte movementId = (byte)movement;
-            return (CuResult)ChameleonNative.Scanner_MoveForm(DeviceID, movementId);
+            return (CuResult)ChameleonNative.Scanner_MoveForm(DeviceID, (byte)movement);
         }
 
         /// <summary>
@@ -217,8 +212,7 @@ namespace ChameleonCSharpWrapper
         public Maybe<string> GetMICRData_CMC7(int bufferSize = 512)
         {
             TypeUtils.StringPointer outputString = new TypeUtils.StringPointer((ulong)bufferSize);
-            uint size = 0;
-            TypeUtils.TPointer<uint> outputDataLength = new TypeUtils.TPointer<uint>(size);
+            TypeUtils.TPointer<uint> outputDataLength = new TypeUtils.TPointer<uint>(0);
 
             CuResult resultCode = (CuResult)ChameleonNative.Scanner_GetMICRData_CMC7(DeviceID, outputString.DataPtr, (uint)outputString.Length, outputDataLength.DataPtr);
             if (resultCode != CuResult.Success)

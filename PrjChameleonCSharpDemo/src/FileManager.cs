@@ -14,8 +14,7 @@ namespace Prj_ChameleonCSharpDemo
         {
             try
             {
-                byte[] file = File.ReadAllBytes(filepath);
-                return file;
+                return File.ReadAllBytes(filepath);
             }
             catch (Exception ex)
             {

@@ -66,8 +66,7 @@ namespace Prj_ChameleonCSharpDemo
                 // instead.
                 SwapRedAndBlue(rawByte); // RGB_24BIT is BGR actually
             }
-            var pixelFormat = PixelFormat.Format24bppRgb;
-            var bmp = new Bitmap(width, height, pixelFormat);
+            var bmp = new Bitmap(width, height, PixelFormat.Format24bppRgb);
             var bmpData = bmp.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, bmp.PixelFormat);
             // Each row is copied to its own stride, which is width*3 rounded up to a multiple of 4.
             for (int row = 0; row < height; row++)
@@ -81,12 +80,10 @@ namespace Prj_ChameleonCSharpDemo
         /// </summary>
         public static Bitmap ToBitmapFromFormatBytes(byte[] rawByte)
         {
-            Bitmap bmp;
             // GDI+ may need its stream for the bitmap's lifetime, so the stream is left open; a
             // MemoryStream holds no native resource.
             var ms = new MemoryStream(rawByte);
-            bmp = new Bitmap(ms);
-            return bmp;
+            return new Bitmap(ms);
         }
 
         /// <summary>
@@ -126,20 +123,18 @@ namespace Prj_ChameleonCSharpDemo
             // --------
             // calc witdh and height shape factor
             // to decide how to shape screen area
-            Size szRes;
-            szRes = new Size();
-            szRes = szView;
+            Size szRes = szView;
             // A zero view width or height makes these ratios infinite or NaN.
-            double fSFw = (double)szImage.Width / (double)szView.Width;
-            double fSFh = (double)szImage.Height / (double)szView.Height;
+            double fSFw = (double)szImage.Width / szView.Width;
+            double fSFh = (double)szImage.Height / szView.Height;
 
             // calculate the view potision
             if (fSFw < fSFh)
                 // portrait format
-                szRes.Width = (int)((double)szView.Width * (fSFw / fSFh));
+                szRes.Width = (int)(szView.Width * (fSFw / fSFh));
             else
                 // landscape format
-                szRes.Height = (int)((double)szView.Height * (fSFh / fSFw));
+                szRes.Height = (int)(szView.Height * (fSFh / fSFw));
 
             return szRes;
         }

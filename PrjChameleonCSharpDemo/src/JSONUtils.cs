@@ -48,17 +48,16 @@ namespace Prj_ChameleonCSharpDemo
             // Re-reads the names after removal so ignored keys are never visited for recursion.
             foreach (var key in keysToRemove)
             {
-                string? tmpString = key;
-                if (obj[tmpString].Type == JTokenType.Object)
+                if (obj[key].Type == JTokenType.Object)
                 {
-                    JObject tmpObj = (JObject)obj[tmpString]!;
+                    JObject tmpObj = (JObject)obj[key]!;
                     RemoveKeysJSON(ref tmpObj);
                 }
-                else if (obj[tmpString].Type == JTokenType.Array)
+                else if (obj[key].Type == JTokenType.Array)
                 {
                     // Only object elements are cleaned; arrays nested directly inside arrays are
                     // left unchanged.
-                    foreach (var item in obj[tmpString]!)
+                    foreach (var item in obj[key]!)
                     {
                         if (item.Type == JTokenType.Object)
                         {

@@ -417,7 +417,7 @@ namespace Prj_ChameleonCSharpDemo
                 }
             }
 
-            public LoopImplementation(ChameleonDecoder decoder, ChameleonDevice device, MainForm parent) : base(((ChameleonBase)device).DeviceID)
+            public LoopImplementation(ChameleonDecoder decoder, ChameleonDevice device, MainForm parent) : base(device.DeviceID)
             {
                 ConnectedDecoder = decoder;
                 ConnectedDevice = device;
@@ -661,7 +661,7 @@ namespace Prj_ChameleonCSharpDemo
                 textBox_ScannerModel.Text = "Unavailable";
             }
 
-            textBox_DeviceID.Text = ((ChameleonBase)SelectedDevice).DeviceID.ToString();
+            textBox_DeviceID.Text = SelectedDevice.DeviceID.ToString();
 
             var caps = SelectedDevice.GetScanCapabilities();
             // When capabilities cannot be read, the CMC7 button stays disabled. Otherwise it is
@@ -757,8 +757,7 @@ namespace Prj_ChameleonCSharpDemo
 
         private void numericUpDown_JPEGQuality_ValueChanged(object sender, EventArgs e)
         {
-            int value = (int)numericUpDown_JPEGQuality.Value;
-            JPEGQuality = value;
+            JPEGQuality = (int)numericUpDown_JPEGQuality.Value;
         }
 
         private void checkBox_CropDeskew_CheckedChanged(object sender, EventArgs e)
@@ -1087,7 +1086,7 @@ namespace Prj_ChameleonCSharpDemo
                     cardPath = dialogFolder.SelectedPath;
                     // The decoder is bound to the device ID. If card loading fails it is reset and
                     // dropped, leaving decoding off.
-                    DeviceDecoder = new ChameleonDecoder(((ChameleonBase)SelectedDevice).DeviceID);
+                    DeviceDecoder = new ChameleonDecoder(SelectedDevice.DeviceID);
                     CuResult res = DeviceDecoder.LoadCardsFromPath(cardPath);
                     if (res == CuResult.Success)
                     {
@@ -1358,7 +1357,7 @@ namespace Prj_ChameleonCSharpDemo
                 SelectedFormStanding,
                 SelectedDoubleSheetDetectOption,
                 SelectedPaperHeldBackDetection,
-                (short)(SelectedBrightness),
+                SelectedBrightness,
                 true,
                 0,
                 SelectedPaperSkewDetection,
@@ -1381,7 +1380,7 @@ namespace Prj_ChameleonCSharpDemo
                 FormStanding.FS_MOVE_BACK,
                 SelectedDoubleSheetDetectOption,
                 SelectedPaperHeldBackDetection,
-                (short)(SelectedBrightness),
+                SelectedBrightness,
                 true,
                 0,
                 SelectedPaperSkewDetection,
