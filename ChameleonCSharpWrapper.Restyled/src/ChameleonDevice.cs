@@ -173,11 +173,11 @@ namespace ChameleonCSharpWrapper
         /// </summary>
         public static Maybe<DecoderFieldPosition> ExtractFieldPosition(string decodingResult, string fieldID)
         {
-            var decodinResultPtr = new TypeUtils.StringPointer(decodingResult);
+            var decodingResultPtr = new TypeUtils.StringPointer(decodingResult);
             var fieldIDPtr = new TypeUtils.StringPointer(fieldID);
             var fieldPosPtr = BaseChameleonInputOutput<sDecoderFieldPosition>.EmptyStructEquivalentPtr();
 
-            CuResult res = (CuResult)ChameleonNative.Decoder_ExtractFieldPosition(decodinResultPtr.DataPtr, fieldIDPtr.DataPtr, fieldPosPtr.DataPtr);
+            CuResult res = (CuResult)ChameleonNative.Decoder_ExtractFieldPosition(decodingResultPtr.DataPtr, fieldIDPtr.DataPtr, fieldPosPtr.DataPtr);
 
             if (res != CuResult.Success)
             {
@@ -493,9 +493,7 @@ namespace ChameleonCSharpWrapper
 
         public CuResult MoveForm(FormMovement movement)
         {
-            byte movementBuffer = (byte)movement;
-
-            return (CuResult)ChameleonNative.Scanner_MoveForm(DeviceID, movementBuffer);
+            return (CuResult)ChameleonNative.Scanner_MoveForm(DeviceID, (byte)movement);
         }
 
         /// <summary>
